@@ -2076,7 +2076,7 @@ public class BackGroundView : ViewBase {
                 }
 				break;
 			case (int)MAP_ID.MAP_ROAD_TRANSPORT_POINT://transfer...
-				List<List<int>> t = ViewPlay.delegates.getCurrChar().checkForNextStep(1, true)[0];
+				List<List<int>> t = ViewPlay.delegates.getCurrChar().checkForNextStep(1, true);
 				int next = t[t.Count-1][t[t.Count-1].Count-1];
 				if(next==0){
 					pauseWalking();

@@ -7,6 +7,8 @@ public class ViewPlay : ViewBase
 {
     public static ViewPlay delegates;
     public static BackGroundView imgBG;
+    public static List<int> gamePurchasedList = new List<int>();
+    public static Dictionary<int, string> buys = new Dictionary<int, string>();
 
     public EVENT_ID happendEvent = EVENT_ID._EVENT_NON_;
 
@@ -2642,7 +2644,7 @@ public class ViewPlay : ViewBase
                 break;
         }
     }
-    public void startSystemBoardEvent(int eventId, int strId, int charId, ArrayList constArr)
+    public void startSystemBoardEvent(int eventId, int strId, int charId, ArrayList constArr = null)
     {
         startSystemBoardEvent(eventId, strId, charId, -1, constArr);
     }
@@ -4022,7 +4024,7 @@ public class ViewPlay : ViewBase
         Ambulance.create(charid);
     }
 
-    public IEnumerator startDestroyEvent(BuildData builddata, EVENT_ID _event, int eventId, int floor, bool wholeStreet)
+    public IEnumerator startDestroyEvent(BuildData builddata, EVENT_ID _event, int eventId, int floor, bool wholeStreet = false)
     {
         imgBG.moveScreenToPoint(builddata.buPos);
         yield return new WaitForSeconds(0.35f);

@@ -77,7 +77,7 @@ public class CollectionActListView : BasicView {
 		//- no sid should be disable
 		if( !LoginData.SIDUpDownloadable ){
 			minimum_require = 0;
-			SystemMsgView.create(REQUEST_API.getString("please_loginfb"),new string[]{"ok"});
+			SystemMsgView.create(REQUEST_API.getString("please_loginfb"),new string[]{"ok"},null);
 		}
 		
 		if( imgGot[0] || imgGot[1] || imgGot[2] ){

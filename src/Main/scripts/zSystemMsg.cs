@@ -88,7 +88,7 @@ public class SYSTEM_MSG {
         }
     }
     
-	public static string msgType(int _event, int strid, System.Collections.ArrayList constArr) {
+	public static string msgType(int _event, int strid = 0, System.Collections.ArrayList constArr = null) {
 		string result = string.Empty;
 		if (_event == 32) {
 			result = MAPS_INFO.LAND_NAME(strid);

@@ -22,6 +22,7 @@ public class GameData : Constants
 	public int totalPlayers ;
 	public int whosTurn ;
 	public int defaultMoney ;
+	public int defaultMode ;
 	public int winCondition ;
 	public int gameTime ;
 	public int walkType;

@@ -103,7 +103,7 @@ public class RunLottoView : BasicView
 	{
 		if(RootViewController.shareDelegate.gamedata.autoSave)
 		{
-			RootViewController.shareDelegate.gamedata.saveGame(); //auto save
+			RootViewController.shareDelegate.gamedata.saveGame(0); //auto save
 		}
 		
 		MainInfoView.delegates().enabled = true;

@@ -560,7 +560,7 @@ public class MainInfoView : BasicView {
 			playSound(string.Format("{0}{1:D5}", "Effect ", 3));
 			ViewPlay.delegates.endLandInfo();
 			
-			LotteryView.create(RootViewController.shareDelegate.gamedata.lottery);
+			LotteryView.create(RootViewController.shareDelegate.gamedata.lottery, null, true);
 		}
 		
 		GUI.EndGroup();

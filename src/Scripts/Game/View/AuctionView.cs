@@ -136,7 +136,7 @@ public class AuctionView : BasicView
 		foreach ( int playerid in RootViewController.shareDelegate.gamedata.playTurnIds ) {
 			Char c = ViewPlay.delegates.getIdChar(playerid);
 			Debug.Log("c.id " +c._id);
-			if (c.char_state == PLAYER_STATE._STATE_NORMAL_ || c._id == dested_op_id) {
+			if (c.char_state == CHAR_STATE_ID.NORMAL || c._id == dested_op_id) {
 				Dictionary<string, object> player = new Dictionary<string, object> ();
 				player.Add(PLAYERID, c._id);
 				player.Add(CASH, Game.numberCommaFormat(c.money));

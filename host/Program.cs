@@ -1,0 +1,86 @@
+// The program's start: builds the first scene's one object, then runs frames and reads commands from standard input,
+// one a line, answering each with "ok" or an error line:
+//   wait S        run S seconds of simulated time (30 frames a second)
+//   tap X Y       press and release at X, Y on the 960 x 640 screen (top-left origin), over two frames
+//   press NAME    tap the centre of the button drawn in the last frame whose image name (or text) is NAME
+//   screen        print what the last frame drew, one line each: button|image|label NAME-or-TEXT x y w h
+//   quit          (or the end of input) save PlayerPrefs and end
+// Option: --sale-mode NAME sets MySettings.APP_SALE_MODE before the scene is built. Debug.Log lines go to standard error.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public static class Host {
+	// The first scene: the main camera carrying Camera (orthographic, 320 world units from the centre to the top,
+	// one unit a pixel), RootViewController and ViewPlay, in that order.
+	public static GameObject BuildScene() {
+		GameObject go = new GameObject("Main Camera");
+		go.tag = "MainCamera";
+		Camera cam = go.AddComponent<Camera>();
+		cam.orthographic = true;
+		cam.orthographicSize = 320;
+		go.AddComponent<RootViewController>();
+		go.AddComponent<ViewPlay>();
+		return go;
+	}
+
+	static int Main(string[] args) {
+		for (int i = 0; i < args.Length; i++) {
+			if (args[i] == "--sale-mode" && i + 1 < args.Length) {
+				try {
+					MySettings.APP_SALE_MODE = (SALE_MODE)Enum.Parse(typeof(SALE_MODE), args[++i]);
+				} catch (ArgumentException) {
+					Console.Error.WriteLine("unknown sale mode: " + args[i]);
+					return 2;
+				}
+			} else {
+				Console.Error.WriteLine("usage: RichManHost [--sale-mode NAME]");
+				return 2;
+			}
+		}
+		BuildScene();
+		Engine.Frame();
+		string line;
+		while (!Engine.QuitRequested && (line = Console.In.ReadLine()) != null) {
+			line = line.Trim();
+			if (line.Length == 0) continue;
+			int sp = line.IndexOf(' ');
+			string cmd = sp < 0 ? line : line.Substring(0, sp);
+			string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+			if (cmd == "quit") break;
+			Console.Out.WriteLine(Command(cmd, rest));
+		}
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	static string Command(string cmd, string rest) {
+		string[] a = rest.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		float x, y;
+		switch (cmd) {
+		case "wait":
+			if (a.Length != 1 || !float.TryParse(a[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || x < 0)
+				return "error: usage: wait SECONDS";
+			Engine.Run(x);
+			return "ok";
+		case "tap":
+			if (a.Length != 2 || !float.TryParse(a[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+				|| !float.TryParse(a[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+				return "error: usage: tap X Y";
+			Engine.Tap(x, y);
+			return "ok";
+		case "press":
+			Drawn hit = Engine.LastFrame.FindLast(d => d.Kind == "button" && d.Name == rest);
+			if (hit == null) return "error: no button named '" + rest + "' in the last frame";
+			Engine.Tap(hit.Rect.center.x, hit.Rect.center.y);
+			return "ok";
+		case "screen":
+			foreach (Drawn d in Engine.LastFrame)
+				Console.Out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:0.##} {3:0.##} {4:0.##} {5:0.##}",
+					d.Kind, d.Name.Replace("\r", "").Replace("\n", "\\n"), d.Rect.x, d.Rect.y, d.Rect.width, d.Rect.height));
+			return "ok";
+		default:
+			return "error: unknown command '" + cmd + "'";
+		}
+	}
+}

@@ -1,0 +1,450 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+// The game's link to its server (login channels): every request is a WWW post to serverURL + a REQUEST_API name,
+// answered by a JSON object. With no login, or no answer, each caller takes its no-network path.
+public class Globals : MonoBehaviour
+{
+	private static Globals _Globals = null;
+	public static Globals delegates()
+	{
+		return _Globals;
+	}
+	public static void create()
+	{
+		if (delegates() == null)
+		{
+			ViewPlay.delegates.gameObject.AddComponent<Globals>();
+		}
+		delegates().awakeGlobal();
+	}
+	void Awake()
+	{
+		_Globals = this;
+	}
+	void OnDestroy()
+	{
+		_Globals = null;
+	}
+
+	public static string serverURL = Environment.GetEnvironmentVariable("RICHMAN_SERVER");
+	public static bool isDoing = false;
+	public static Hashtable versions_table = null;
+	public static Hashtable shoplist = null;
+	public static List<string> suitlist = null;
+	public List<Hashtable> records = new List<Hashtable>();
+	private static List<string> used = new List<string>();
+	private static List<string> bought = new List<string>();
+
+	public static void mylog(string message)
+	{
+		Debug.Log("Globals: " + message);
+	}
+
+	//--------------------------- requests ---------------------------
+	private static bool online()
+	{
+		return _Globals != null && LoginData.SIDUpDownloadable;
+	}
+
+	private static IEnumerator request(Action<Hashtable> done, string api, string[] fields)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("sid", LoginData.mysid);
+		for (int i = 0; i + 1 < fields.Length; i += 2)
+		{
+			form.AddField(fields[i], fields[i + 1]);
+		}
+		WWW www = new WWW(serverURL + api, form);
+		yield return www;
+		Hashtable answer = null;
+		if (string.IsNullOrEmpty(www.error))
+		{
+			answer = MiniJSON.jsonDecode(www.text) as Hashtable;
+		}
+		else
+		{
+			mylog(api + " : " + www.error);
+		}
+		done(answer);
+	}
+
+	// logged in: ask the server, then answer; otherwise answer at once as with no answer (null)
+	private static void call(Action<Hashtable> done, string api, params string[] fields)
+	{
+		if (online())
+		{
+			_Globals.StartCoroutine(request(done, api, fields));
+		}
+		else
+		{
+			done(null);
+		}
+	}
+
+	private static void noNetwork()
+	{
+		BasicView.showDialog(SYSTEM_MSG.msgType(5, 1));
+	}
+
+	private static void gain(Hashtable r)
+	{
+		EncryptedPlayerPrefs.SetInt("ownedToken", EncryptedPlayerPrefs.GetInt("ownedToken", 0) + Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_TOKEN]));
+		EncryptedPlayerPrefs.SetInt("ownedCoin", EncryptedPlayerPrefs.GetInt("ownedCoin", 0) + Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_COIN]));
+		GameData.loadOwnedToken();
+		GameData.loadOwnedCoin();
+	}
+
+	private static List<Hashtable> rows(object list)
+	{
+		List<Hashtable> result = new List<Hashtable>();
+		foreach (object row in (ArrayList)list)
+		{
+			result.Add((Hashtable)row);
+		}
+		return result;
+	}
+
+	//--------------------------- start, login ---------------------------
+	public void awakeGlobal()
+	{
+		StartCoroutine(request(r => {
+			versions_table = r != null ? r : new Hashtable();	// no answer: no server version, the cache decides
+			RootViewController.shareDelegate.contiPause();
+		}, REQUEST_API.GET_VERSION, new string[0]));
+	}
+
+	public void socialType(string type)
+	{
+		LoginData.loginTool(type == "FB" ? 1 : 0);
+		LoginData.loginToolChecking = true;
+		if (type == "FB")
+		{
+			RootViewController.shareDelegate.facebook_login(true);
+		}
+		else
+		{
+			loginResult(SystemInfo.deviceUniqueIdentifier, type);
+		}
+	}
+
+	public void loginResult(string userId, string tool)
+	{
+		LoginData.loginToolChecking = false;
+		if (userId == null)
+		{
+			LoginData.loginTool(0);	// the sign-in said no: back to the device login
+			return;
+		}
+		StartCoroutine(request(r => {
+			LoginData.loginSuccess = LoginData.SIDUpDownloadable = r != null;
+			if (r == null)
+			{
+				noNetwork();
+				return;
+			}
+			LoginData.mysid = "" + r["SID"];
+			LoginData.lastLoginDateTime = DateTime.Now;
+		}, REQUEST_API.CHECK_LOGIN, new string[] { "tool", tool, "id", userId }));
+	}
+
+	public static void loginTimeout()
+	{
+		if (delegates() != null)
+		{
+			delegates().loginResult(null, LoginData.getUsingTool());
+		}
+	}
+
+	public void finishLoginCheckPartII()
+	{
+		if (SystemMsgView.delegates() != null)
+		{
+			SystemMsgView.delegates().conticlose();
+		}
+	}
+
+	public IEnumerator choseServer()
+	{
+		return request(r => {
+			if (r == null)
+			{
+				noNetwork();
+				return;
+			}
+			EncryptedPlayerPrefs.SetInt("ownedToken", Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_TOKEN]));
+			EncryptedPlayerPrefs.SetInt("ownedCoin", Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_COIN]));
+			GameData.loadOwnedToken();
+			GameData.loadOwnedCoin();
+		}, REQUEST_API.RECORD_DOWNLOAD, new string[0]);
+	}
+
+	public IEnumerator choseClient()
+	{
+		return request(r => {
+			if (r == null) noNetwork();
+		}, REQUEST_API.RECORD_UPLOAD, new string[] { "data", MiniJSON.jsonEncode(records[1]) });
+	}
+
+	public IEnumerator choseNewRecord()
+	{
+		return request(r => {
+			LoginData.loginChecking = false;
+			LoginData.SIDUpDownloadable = r != null;
+			if (r == null)
+			{
+				noNetwork();
+				return;
+			}
+			LoginData.mysid = "" + r["SID"];
+		}, REQUEST_API.GET_SID, new string[] { "new", REQUEST_LOGIN_STATUS.NEW_N });
+	}
+
+	//--------------------------- new game, collection event ---------------------------
+	public static void check_before_start_new_game()
+	{
+		call(r => {
+			switch (r == null ? string.Empty : "" + r["Status"])
+			{
+			case "Modify":
+				SelectView.checkServerRecordIsModify();
+				break;
+			case "Pass":
+				SelectView.checkServerRecordIsPass();
+				break;
+			default:	// newest, or no answer: the local record plays on
+				SelectView.checkServerRecordIsNewest();
+				break;
+			}
+		}, REQUEST_API.CHECK_SID);
+	}
+
+	// the board is built (ViewPlay.initGame / initLoadGame), or a new month began (startMonth1day)
+	private static void goOnPlay()
+	{
+		if (ViewPlay.delegates.isReadyToPlay)
+		{
+			ViewPlay.delegates.startThisRound();
+		}
+		else
+		{
+			ViewPlay.delegates.switchToPlay();
+		}
+	}
+
+	public static void start_new_game(bool isNew)
+	{
+		if (!isNew)
+		{
+			goOnPlay();
+			return;
+		}
+		// a map ticket was used
+		call(r => goOnPlay(), REQUEST_API.RECORD_UPLOAD, "type", UPLOAD_DATA_INDEX.TYPE_TICKETS, "data", MiniJSON.jsonEncode(new ArrayList(GameData.ownedMaps)));
+	}
+
+	public static void updateCollectionMonthAvailable(bool available)
+	{
+		call(r => {
+			Activity.collect_valid = r == null ? 0 : Convert.ToInt32(r["Valid"]);
+			goOnPlay();
+		}, REQUEST_API.GAMEACT_MONTH_AVAILABLE, "EventID", "" + Activity.collect_event_id(), "available", available ? "1" : "0");
+	}
+
+	public static void updateCollection()
+	{
+		call(r => {
+			if (r != null) Activity.collected = Convert.ToInt32(r["Collected"]);
+			ViewPlay.delegates.conti_go_state_check();
+		}, REQUEST_API.GAMEACT_ADD_COLLECT, "EventID", "" + Activity.collect_event_id());
+	}
+
+	public static void updateCollectionReward()
+	{
+		call(r => {
+			if (r == null)
+			{
+				noNetwork();
+				return;
+			}
+			Activity.gameActivityList["EVENT-" + Activity.collect_event_id()] = r["Event"];
+			gain(r);
+			CollectionActListView.create();
+		}, REQUEST_API.GAMEACT_GET_REWARD, "EventID", "" + Activity.collect_event_id());
+	}
+
+	public static void updateCollectionHidingChar(Hashtable info)
+	{
+		call(r => ((MonoBehaviour)info["target"]).Invoke("" + info["sel"], 0f),
+			REQUEST_API.GAMEACT_ADD_COLLECT_CHAR, "char", "" + info["hiding_char"], "step", "" + info["hiding_step"]);
+	}
+
+	//--------------------------- ad videos (no video service: never offered) ---------------------------
+	public static bool check_InGameADVedio()
+	{
+		return false;
+	}
+
+	public static void check_ADVedio(Hashtable info)
+	{
+		ViewPlay.delegates.goOnBufferEvent();	// no video: the event goes on
+	}
+
+	//--------------------------- shop ---------------------------
+	public void useby(string type, string item)
+	{
+		used.Add(item);
+	}
+
+	public void shopby(string payby, string item)
+	{
+		bought.Add(item);
+	}
+
+	// the cards taken or bought in ConsumeCardStoreView are kept only once the server has them
+	public static void uploadBeforShopping(string item)
+	{
+		isDoing = true;
+		call(r => {
+			isDoing = false;
+			if (r == null)
+			{
+				ConsumeCardStoreView.clearUnUploadTempBag();
+				GameData.loadOwnedCards();
+				noNetwork();
+			}
+			else
+			{
+				foreach (string b in bought)
+				{
+					EncryptedPlayerPrefs.SetInt("ownedToken", EncryptedPlayerPrefs.GetInt("ownedToken", 0) - int.Parse(MyAppStore.payby("T", true, b)));
+				}
+				used.AddRange(bought);
+				foreach (string u in used)
+				{
+					int card = int.Parse(u.Substring(2));
+					EncryptedPlayerPrefs.SetInt("ownedCard" + card, GameData.ownedCards[card]);
+					ConsumeCardStoreView.removeToTempBag(card);
+				}
+				GameData.loadOwnedToken();
+			}
+			used.Clear();
+			bought.Clear();
+			RootViewController.shareDelegate.contiPause();
+		}, REQUEST_API.SHOP_BUY, "type", item, "use", MiniJSON.jsonEncode(new ArrayList(used)), "buy", MiniJSON.jsonEncode(new ArrayList(bought)));
+	}
+
+	// a dice tool ("TL-DO" odd, "TL-DE" even) used from the HUD
+	public void requestUseby(string type, string item)
+	{
+		call(r => {
+			if (r == null && online())
+			{
+				noNetwork();
+				return;
+			}
+			string tool = item.Substring(3);
+			EncryptedPlayerPrefs.SetInt("ownedTool-" + tool, EncryptedPlayerPrefs.GetInt("ownedTool-" + tool, 0) - 1);
+			GameData.loadOwnedTools();
+			RootViewController.shareDelegate.gamedata.diceMode = tool == "DO" ? DICE_MODE._DICE_ODD_ : DICE_MODE._DICE_EVEN_;
+			ViewPlay.delegates.endLandInfo();
+			ViewPlay.delegates.startPlayDice();
+		}, REQUEST_API.SHOP_USE, "type", type, "item", item);
+	}
+
+	public bool uploadIAP(string productId, string json, string signedData, string orderId)
+	{
+		return uploadIAP(new List<string> { productId }, new List<string> { json }, new List<string> { signedData }, new List<string> { orderId });
+	}
+
+	// the server checks the orders and keeps what they bought; the login check goes on either way
+	public bool uploadIAP(List<string> productIds, List<string> jsons, List<string> signedDatas, List<string> orderIds)
+	{
+		if (!online()) return false;
+		call(r => finishLoginCheckPartII(), REQUEST_API.IAP_UPLOAD,
+			"products", MiniJSON.jsonEncode(new ArrayList(productIds)), "jsons", MiniJSON.jsonEncode(new ArrayList(jsons)),
+			"signed", MiniJSON.jsonEncode(new ArrayList(signedDatas)), "orders", MiniJSON.jsonEncode(new ArrayList(orderIds)));
+		return true;
+	}
+
+	//--------------------------- saved games ---------------------------
+	public void uploadGameData()
+	{
+		Hashtable data = new Hashtable();
+		for (int i = 0; i < 4; i++)
+		{
+			data["saveGameId[" + i + "]"] = PlayerPrefs.GetString("saveGameId[" + i + "]");
+			data["system[" + i + "]"] = PlayerPrefs.GetString("system[" + i + "]");
+		}
+		call(r => {
+			if (r == null) noNetwork();
+			else LoginData.lastUploadDateTime = DateTime.Now;
+		}, REQUEST_API.GAME_UPLOAD, "data", MiniJSON.jsonEncode(data));
+	}
+
+	public void downloadGameData()
+	{
+		call(r => {
+			if (r == null)
+			{
+				noNetwork();
+				return;
+			}
+			for (int i = 0; i < 4; i++)
+			{
+				if (r["saveGameId[" + i + "]"] != null) PlayerPrefs.SetString("saveGameId[" + i + "]", "" + r["saveGameId[" + i + "]"]);
+				if (r["system[" + i + "]"] != null) PlayerPrefs.SetString("system[" + i + "]", "" + r["system[" + i + "]"]);
+			}
+			LoadView.create(LoadView.nowMode);
+		}, REQUEST_API.GAME_DOWNLOAD);
+	}
+
+	//--------------------------- gifts, notices ---------------------------
+	public void updateList_Gift()
+	{
+		call(r => {
+			Activity.giftDownloaded = r != null;
+			if (r != null) Activity.giftList = rows(r["List"]);
+			GiftListView.updateMessage();
+		}, REQUEST_API.ACTGIFT_GET_LIST);
+	}
+
+	public void requestGetGift(Hashtable gift)
+	{
+		call(r => {
+			if (r == null)
+			{
+				noNetwork();
+				return;
+			}
+			gift["Get"] = "YES";
+			gain(r);
+		}, REQUEST_API.ACTGIFT_GET_GIFT, "GiftID", "" + gift["GiftID"]);
+	}
+
+	public void updateList_Act()
+	{
+		call(r => {
+			Activity.actDownloaded = r != null;
+			if (r != null) Activity.activityList = rows(r["List"]);
+			ActivityListView.updateMessage();
+		}, REQUEST_API.ACT_GET_LIST);
+	}
+
+	public void check_Daily_Gift(string day)
+	{
+		call(r => {
+			if (r == null)
+			{
+				noNetwork();
+				return;
+			}
+			Activity.dailyActivity = (Hashtable)r["Daily"];
+			Activity.daily_day = Convert.ToInt32(r["Day"]);
+			gain(r);
+			GiftView.create("" + r["GiftID"]);
+		}, REQUEST_API.DAILY_CHECK, "day", day);
+	}
+}

@@ -1,0 +1,19 @@
+// Stand-in for the WebMediator native web-view plugin: there is no web view here. Install / LoadUrl / Show only
+// record the page and whether it was asked to show (WebMediator.Page, WebMediator.Shown); nothing is drawn.
+public static class WebMediator {
+	public static bool Installed { get; private set; }
+	public static string Page { get; private set; }
+	public static bool Shown { get; private set; }
+
+	public static void Install() {
+		Installed = true;
+	}
+
+	public static void LoadUrl(string url) {
+		Page = url;
+	}
+
+	public static void Show() {
+		Shown = true;
+	}
+}
