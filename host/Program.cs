@@ -28,7 +28,7 @@ public static class Host {
 		for (int i = 0; i < args.Length; i++) {
 			if (args[i] == "--sale-mode" && i + 1 < args.Length) {
 				try {
-					MySettings.APP_SALE_MODE = (SALE_MODE)Enum.Parse(typeof(SALE_MODE), args[++i]);
+					MySettings.APP_SALE_MODE = (MySettings.SALE_MODE)Enum.Parse(typeof(MySettings.SALE_MODE), args[++i]);
 				} catch (ArgumentException) {
 					Console.Error.WriteLine("unknown sale mode: " + args[i]);
 					return 2;
