@@ -34,7 +34,7 @@ public class BasicView : ViewBase {
 	public string image_folder;
 	public string backgroundSrc; //full-screen image drawn under the view
 	public Transition defaultTransition = Transition.None;
-	public float defaultEnterTime = 0.3f;
+	public float defaultEnterTime = 0;
 	public bool lockButton = false; //every Button of the view is off
 	public bool isUIView = true; //false for the HUD-like views, which never cover the board
 	public Color buttonHighLightColor = new Color(0.8f, 0.8f, 0.8f, 1); //tint of a held button
@@ -93,7 +93,6 @@ public class BasicView : ViewBase {
 		readInput();
 		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Screen.width / 960f, Screen.height / 640f, 1));
 		GUI.color = Color.white;
-		GUI.enabled = true;
 		if (!string.IsNullOrEmpty(backgroundSrc)) drawImage(new Rect(0, 0, screenWidth, screenHeight), backgroundSrc);
 		drawView();
 	}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The stand-in engine is one static world: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Builds the first scene as the host does, on a fresh PlayerPrefs file and a fixed seed, and drives it.
+static class Scene {
+	public static readonly List<string> Exceptions = new List<string>();
+
+	static Scene() {
+		Engine.Log += line => { if (line.StartsWith("Exception")) Exceptions.Add(line); };
+	}
+
+	public static void Start(MySettings.SALE_MODE mode = MySettings.SALE_MODE._SALE_NORMAL_) {
+		string prefs = Path.Combine(Path.GetTempPath(), "richman-test-" + Guid.NewGuid().ToString("N") + ".txt");
+		Environment.SetEnvironmentVariable("RICHMAN_PREFS", prefs);
+		Environment.SetEnvironmentVariable("RICHMAN_SEED", "1");
+		Constants.rand = new System.Random(1);
+		MySettings.APP_SALE_MODE = mode;
+		Engine.Reset();
+		Exceptions.Clear();
+		Host.BuildScene();
+		Engine.Frame();
+	}
+
+	public static Drawn Find(string kind, string name) {
+		return Engine.LastFrame.FindLast(d => d.Kind == kind && d.Name == name);
+	}
+
+	// Taps the centre of the last frame's button named NAME, as the host's `press` does, then lets a second pass.
+	public static void Press(string name) {
+		Drawn d = Find("button", name);
+		Assert.True(d != null, "no button " + name + " in the last frame");
+		Engine.Tap(d.Rect.center.x, d.Rect.center.y);
+		Engine.Run(0.5f);
+	}
+}
