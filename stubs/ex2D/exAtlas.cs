@@ -12,7 +12,15 @@ public class exAtlas : ScriptableObject {
 		public int originalWidth;
 	}
 
-	public Element[] elements = new Element[0];
+	// Blank slots, named on first ask: the array is never replaced, so `elements[GetIndexByName(n)]` holds the new name.
+	public Element[] elements = blank(1024);
+	int named;
+
+	static Element[] blank(int n) {
+		Element[] e = new Element[n];
+		for (int i = 0; i < n; i++) e[i] = new Element { coords = new Rect(0, 0, 1, 1), trimRect = new Rect(0, 0, 64, 64), originalWidth = 64 };
+		return e;
+	}
 
 	Texture2D blankTexture;
 	public Texture2D texture {
@@ -26,13 +34,11 @@ public class exAtlas : ScriptableObject {
 	}
 
 	public int GetIndexByName(string name) {
-		for (int i = 0; i < elements.Length; i++) {
+		for (int i = 0; i < named; i++) {
 			if (elements[i].name == name) return i;
 		}
-		List<Element> list = new List<Element>(elements);
-		list.Add(new Element { name = name, coords = new Rect(0, 0, 1, 1), trimRect = new Rect(0, 0, 64, 64), originalWidth = 64 });
-		elements = list.ToArray();
-		return elements.Length - 1;
+		elements[named].name = name;
+		return named++;
 	}
 }
 

@@ -39,7 +39,8 @@ public class ShootGodGame : LittleGameBase {
 		drawImage(0, 0, "lg2_back");
 		exAtlas ea = loadAtlas("map_npc_Atlas");
 		foreach (MovingView god in gods) {
-			exAtlas.Element e = ea.elements[ea.GetIndexByName("npc_" + god.tag + "_s@2x")];
+			int k = ea.GetIndexByName("npc_" + god.tag + "_s@2x");
+			exAtlas.Element e = ea.elements[k];
 			Rect r = drawRectImage(god.center.x, god.center.y, ea.texture, e.coords,
 				new Vector2(e.trimRect.width, e.trimRect.height), 0f, 1f, TextAnchor.MiddleCenter);
 			if (state == GAME_STATE.STATE_PLAY && !god.isHit && Button(r)) {
