@@ -514,13 +514,11 @@ public class BasicView : ViewBase {
 		scrollPosition.x = Mathf.Clamp(scrollPosition.x, Mathf.Min(0, frame.width - contentSize.x), 0);
 		scrollPosition.y = Mathf.Clamp(scrollPosition.y, Mathf.Min(0, frame.height - contentSize.y), 0);
 		_scrollSmooth += (scrollPosition - _scrollSmooth) * 0.3f;
-		GUI.BeginGroup(frame);
-		GUI.BeginGroup(new Rect(_scrollSmooth.x, _scrollSmooth.y, Mathf.Max(contentSize.x, frame.width), Mathf.Max(contentSize.y, frame.height)));
+		GUI.BeginScrollView(frame, -_scrollSmooth, new Rect(0, 0, Mathf.Max(contentSize.x, frame.width), Mathf.Max(contentSize.y, frame.height)));
 	}
 
 	public void EndScrollView() {
-		GUI.EndGroup();
-		GUI.EndGroup();
+		GUI.EndScrollView();
 	}
 
 	//------------------------------------------------------------------ sound (Resources/sound/)

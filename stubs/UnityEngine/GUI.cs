@@ -44,12 +44,20 @@ namespace UnityEngine {
 		}
 		internal static void End() { owner = null; drawn = null; }
 
+		// A group offsets what it holds and does not clip it: the boards that groups are cut from are blank placeholders
+		// here, whose size says nothing of the art's. A scroll view clips to its frame, which the code sizes itself.
 		public static void BeginGroup(Rect position) {
+			groups.Add(new Group { offset = offset, clip = clip });
+			offset = new Vector2(offset.x + position.x, offset.y + position.y);
+		}
+		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) {
 			groups.Add(new Group { offset = offset, clip = clip });
 			Rect g = new Rect(offset.x + position.x, offset.y + position.y, position.width, position.height);
 			clip = clip.HasValue ? Intersect(clip.Value, g) : g;
-			offset = new Vector2(g.x, g.y);
+			offset = new Vector2(g.x - scrollPosition.x, g.y - scrollPosition.y);
+			return scrollPosition;
 		}
+		public static void EndScrollView() { EndGroup(); }
 		public static void EndGroup() {
 			if (groups.Count == 0) { Debug.LogError("GUI.EndGroup without a matching BeginGroup"); return; }
 			Group last = groups[groups.Count - 1];
