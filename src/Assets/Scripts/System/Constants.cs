@@ -126,15 +126,15 @@ public class Constants
 	public static int[][] _AI_SALE_CARD_ATTRIBUTE_LIST_ = perChar(new int[] { 2, 0, 1 });		// attributes thrown first
 
 	// --- what the channel sells (MyAppStore): the default channel's lists, which the carrier lists copy ---
-	public static int[] _MAP_OPEN_ = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21 };
-	// the expansion maps (GPStore's packs after the five-map one) are sold: locked until bought
-	public static int[] _MAP_FOR_SALE_ = { 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21 };
+	// the maps whose data ships (textmap/map_taiwan, map_china and their text tables): both open, none sold
+	public static int[] _MAP_OPEN_ = { (int)LEVEL_ID._LEVEL_TAIWAN_, (int)LEVEL_ID._LEVEL_CHINA_ };
+	public static int[] _MAP_FOR_SALE_ = new int[0];
 	public static int[] _MAP_OPEN_WO_STORE_ = _MAP_OPEN_, _MAP_OPEN_CM_STORE_ = _MAP_OPEN_, _MAP_OPEN_CMJP_STORE_ = _MAP_OPEN_,
 		_MAP_OPEN_CCMG_STORE_ = _MAP_OPEN_, _MAP_OPEN_CT_STORE_ = _MAP_OPEN_, _MAP_OPEN_SWD_CM360_STORE_ = _MAP_OPEN_,
 		_MAP_OPEN_SWD_CM_STORE_ = _MAP_OPEN_;
 	public static int[] _MAP_FOR_SALE_CM_STORE_ = _MAP_FOR_SALE_, _MAP_FOR_SALE_CT_STORE_ = _MAP_FOR_SALE_,
 		_MAP_FOR_SALE_SWD_CM360_STORE_ = _MAP_FOR_SALE_, _MAP_FOR_SALE_SWD_CM_STORE_ = _MAP_FOR_SALE_;
-	public static int[] _MAP_FOR_GIFT_ = { 9, 10, 11 };
+	public static int[] _MAP_FOR_GIFT_ = _MAP_OPEN_;
 	public static int[][] _MAP_OPEN_CHAR_ = { new int[0] };
 	public static string[] mapStr = { "taiwan", "china", "mini", "america", "star", "hongkong", "japan", "netherlands", "sydney",
 		"pal", "korea", "swd", "pal5il", "pal5ss", "dinosaur", "amusementpark", "oahu", "southpole", "paris", "london", "water", "treasure" };

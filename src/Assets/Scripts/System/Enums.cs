@@ -89,9 +89,12 @@ public enum MAP_PIC_INDEX { _MAP_PIC_NPC_ = 2 }
 // Layer 0: roads 2..17 (Constants.map_pic_dirs[id - 2] gives the sides each connects; 12 the dotted road); the straight roads
 // beside a land: 8 (house land on the left), 9 (tall land on the left), 10 (house land above), 11 (tall land above), which the
 // getBuildData / dest-land / street scans of BackGroundView read under several names; 101 a free house land and 102 + owner
-// an owned one (BuildData writes them), 161 / 162 + owner the same for tall lands; 301..303 the bank, card store, hospital.
-// Layer 1: 41..45 the game tiles, 61.. the event tiles (LandInfoView names them from 41 and 61); 68 and 70 are crossroads.
-// Layer 2: NPC ids. Layer 4: 1 + the land's id (BuildData's landId = map(4) - MAP_SIGN_ROAD_HORIZONTAL_LEFT).
+// an owned one (BuildData writes them), 161 / 162 + owner the same for tall lands; 281 the jail and 283 the hospital building
+// (Char.outJail / outHospital face away from them), 301 / 302 the bank and card store buildings.
+// Layer 1: 41..45 the game tiles, 61.. the event tiles (LandInfoView names them from 41 and 61); 66 marks the start tiles
+// (ViewPlay.initCharOrigin), 68 the jail and 70 the hospital road where the inmates stay (Char.goToJail / goToHospital) and
+// where they choose a way on leaving (ViewPlay.readyToWalk). Layer 2: NPC ids. Layer 3: 541 + the road's DIR_ID on every
+// road tile (0 elsewhere). Layer 4: 1 + the land's id (BuildData's landId = map(4) - MAP_SIGN_ROAD_HORIZONTAL_LEFT).
 public enum MAP_ID {
 	MAP_SIGN_ROAD_HORIZONTAL_LEFT = 1,
 	MAP_B_ROAD_VERTICAL = 8, MAP_LAND_BUILD_1 = 8, MAP_SIGN_ROAD_VERTICAL_TURN_RIGHT = 8,
@@ -99,10 +102,10 @@ public enum MAP_ID {
 	MAP_B_ROAD_HORIZONTAL = 10, MAP_LAND_BUILD_4 = 10, MAP_SIGN_ROAD_HORIZONTAL_TURN_LEFT = 10,
 	MAP_T_ROAD_HORIZONTAL = 11, MAP_LAND_BUILD_6 = 11,
 	MAP_ROAD_BUILD_1 = 101, MAP_PUT_BUILD = 102, MAP_ROAD_BUILD_3 = 161,
-	MAP_BUILD_BANK = 301, MAP_BUILD_CARDSTORE = 302, MAP_BUILD_HOSPITAL = 303,
+	MAP_BUILD_BANK = 301, MAP_BUILD_CARDSTORE = 302, MAP_BUILD_HOSPITAL = 283,
 	MAP_ROAD_STARMAN = 41, MAP_ROAD_PREDICT1 = 42, MAP_ROAD_ROULETTE = 43, MAP_ROAD_BINGO = 44, MAP_ROAD_WHEEL = 45,
-	MAP_ROAD_BANK = 61, MAP_ROAD_CARDSTORE = 62, MAP_ROAD_HOSPITAL = 63, MAP_ROAD_PRISON = 64, MAP_ROAD_MINE_1 = 65,
-	MAP_ROAD_MINE_2 = 66, MAP_ROAD_MINE_3 = 67, MAP_ROAD_MAGICA = 69, MAP_ROAD_OPPORTUNITY = 71, MAP_ROAD_LOTTERY = 72,
+	MAP_ROAD_BANK = 61, MAP_ROAD_CARDSTORE = 62, MAP_ROAD_MINE_1 = 63, MAP_ROAD_MINE_2 = 64, MAP_ROAD_MINE_3 = 65,
+	MAP_ROAD_PRISON = 68, MAP_ROAD_MAGICA = 69, MAP_ROAD_HOSPITAL = 70, MAP_ROAD_OPPORTUNITY = 71, MAP_ROAD_LOTTERY = 72,
 	MAP_ROAD_NEWSPAPER = 73, MAP_ROAD_TRANSPORT_POINT = 74, MAP_ROAD_UNFORTUNATE = 75,
 	MAP_BARRIER = 801, MAP_BOMB = 802
 }
