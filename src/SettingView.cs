@@ -87,10 +87,12 @@ public class SettingView : BasicView
             );
         if (option_vol0 != vol0)
         {
+            option_vol0 = vol0;
             changeVolMusic();
         }
         if (option_vol1 != vol1)
         {
+            option_vol1 = vol1;
             changeVolSound();
         }
         option_vol0 = vol0;

@@ -3,6 +3,7 @@
 // Nothing is rendered: the components keep the state the game reads back.
 using UnityEngine;
 
+[RequireComponent(typeof(Renderer))]	// a plane is drawn by its object's renderer (the game reads renderer.isVisible)
 public class exPlane : MonoBehaviour {
 	public enum Anchor {
 		TopLeft, TopCenter, TopRight,

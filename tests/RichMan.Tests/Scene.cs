@@ -27,6 +27,15 @@ static class Scene {
 		Engine.Frame();
 	}
 
+	// Quits as the host does (PlayerPrefs saved to the file) and starts again on the same file.
+	public static void Restart() {
+		PlayerPrefs.Save();
+		Constants.rand = new System.Random(1);
+		Engine.Reset();
+		Host.BuildScene();
+		Engine.Frame();
+	}
+
 	public static Drawn Find(string kind, string name) {
 		return Engine.LastFrame.FindLast(d => d.Kind == kind && d.Name == name);
 	}

@@ -130,6 +130,7 @@ public class AchievementView : BasicView
 				tp = Time.time;
 				ani_token = true;
                 GameData.ownedToken += int.Parse(item[5]);
+                EncryptedPlayerPrefs.SetInt("ownedToken", GameData.ownedToken);
 				AchieveView.doneGetRewardAchievement((ACHIEVE_ID)(int.Parse(item[0])));
 				AchieveView.nextAchievement((ACHIEVE_ID)(int.Parse(item[0])));
 				token_ani_start_Pos.x = parent.x + 660 + _scrollFrame.x;

@@ -46,7 +46,8 @@ public class MenuView : BasicView {
 		}
 		if (Button(520, 380, "menu_btn_help")) {
 			playSound("Effect 00002");
-			RootViewController.shareDelegate.setState(STATE_ID.HELP);
+			if (MySettings.IS_LOGIN()) HelpView.create(); //web help: the page (or the no-network message) over the menu
+			else RootViewController.shareDelegate.setState(STATE_ID.HELP);
 		}
 
 		float x = screenWidth - 10;
