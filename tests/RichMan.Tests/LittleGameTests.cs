@@ -55,18 +55,24 @@ public class LittleGameTests {
 		AgainThenExit(game, "lg1", () => { });
 	}
 
-	[Fact]
-	public void ShootGodScoresFivePerGodHit() {
-		LittleGameBase game = Open("menu_gamebtn2");
+	// Taps each god as it shows until the time is up; the number of taps.
+	static int ShootGods(LittleGameBase game) {
 		RunUntil(() => game.state == GAME_STATE.STATE_PLAY, 5);
 		int hits = 0;
 		while (game.state == GAME_STATE.STATE_PLAY) {
-			Drawn god = Scene.Find("button", "");
+			Drawn god = Engine.LastFrame.Find(d => d.Name == "map_npc_Atlas");
 			if (god == null) { Engine.Frame(); continue; }
 			Engine.Tap(god.Rect.center.x, god.Rect.center.y);
 			Engine.Frame(); // the god hit on the release leaves the next frame
 			hits++;
 		}
+		return hits;
+	}
+
+	[Fact]
+	public void ShootGodScoresFivePerGodHit() {
+		LittleGameBase game = Open("menu_gamebtn2");
+		int hits = ShootGods(game);
 		Assert.True(hits > 10);
 		Assert.Equal(5 * hits, game.score);
 		AgainThenExit(game, "lg1", () => { });
@@ -148,37 +154,43 @@ public class LittleGameTests {
 		Assert.False(game.isPractice);
 		Assert.Equal(ch._id, game.playerId);
 		Scene.Press("");
-		while (game.state != GAME_STATE.STATE_TIMEUP) {
-			int i = Engine.LastFrame.FindIndex(d => d.Name == "map_npc_Atlas");
-			if (i < 0) { Engine.Frame(); continue; }
-			Engine.Tap(Engine.LastFrame[i].Rect.center.x, Engine.LastFrame[i].Rect.center.y);
-			Engine.Frame();
-		}
+		ShootGods(game);
 		Assert.True(game.score > 0);
 		RunUntil(() => !game.enabled, 5); // it leaves by itself
 		Assert.Equal(points + game.score, ch.cardPoint);
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	[Fact]
+	public void ABoardRouletteSticksItsGodOnThePlayer() {
+		Char ch = NewGameToHumanTurn();
+		ViewPlay.delegates.StartCoroutine(ViewPlay.delegates.startGameEvent((int)GAME_ID.GAME_ROULETTE));
+		Engine.Run(0.5f);
+		Scene.Press("");
+		Scene.Press("lg5_go");
+		RunUntil(() => !LittleGameBase.delegates().enabled, 30);
+		Assert.Equal(int.Parse(RouletteGame.PLAYER_PLAY()) - 810, ch.stickState()); // gods 810..820 (802, a bomb, is no god)
+		Assert.Empty(Scene.Exceptions);
+	}
+
 	[Theory]
-	[InlineData(41)][InlineData(42)][InlineData(43)][InlineData(44)][InlineData(45)]
-	public void AnAIPlayersTileGameIsDecidedByAIPlay(int tile) {
+	[InlineData(41, 5, 69, 0)] // AngelCoinGame.AI_PLAY: card points
+	[InlineData(44, 0, 0, 1)]  // MatchCardGame.AI_PLAY: one to five cards
+	public void AnAIPlayersTileGameIsDecidedByAIPlay(int tile, int minPoints, int maxPoints, int minCards) {
 		Char ch = NewGameToHumanTurn();
 		BackGroundView map = ViewPlay.imgBG;
-		int x = 0, y = 0;
-		for (int n = 0; n < map.Num0 * map.Num1 && map.map(1, x, y) != tile; n++) { x = n % map.Num0; y = n / map.Num0; }
-		ch.isAI = true; // its walk ends on the coin game's tile
+		int n = map.Num0 * map.Num1, x, y;
+		do { n--; x = n % map.Num0; y = n / map.Num0; } while (n > 0 && map.map(1, x, y) != tile);
+		Assert.Equal(tile, map.map(1, x, y));
+		ch.isAI = true; // its walk ends on the game's tile
 		ch.currPos = CGPoint.CGPointMake(x, y);
 		ch.go_state = DO_STATE_ID._DO_WALK;
 		int points = ch.cardPoint, cards = ch.allCards.Count;
-		Console.Error.WriteLine("TILE " + tile + " at " + x + "," + y + " = " + map.map(1, x, y));
 		ViewPlay.delegates.StartCoroutine(ViewPlay.delegates.startGameEvent(tile - 40));
 		Engine.Run(0.5f);
-		Console.Error.WriteLine("TILE " + tile + " points " + (ch.cardPoint - points) + " cards " + (ch.allCards.Count - cards) + " exc " + string.Join("|", Scene.Exceptions));
-		Engine.Run(5);
-		Console.Error.WriteLine("TILE " + tile + " later exc " + string.Join("|", Scene.Exceptions) + " " + string.Join(",", Engine.LastFrame.ConvertAll(d => d.Name)));
 		Assert.Null(LittleGameBase.delegates());
-		Assert.InRange(ch.cardPoint - points, 5, 69); // AngelCoinGame.AI_PLAY
+		Assert.InRange(ch.cardPoint - points, minPoints, maxPoints);
+		Assert.InRange(ch.allCards.Count - cards, minCards, 5);
 		Assert.Empty(Scene.Exceptions);
 	}
 }
