@@ -86,8 +86,18 @@ namespace UnityEngine {
 			return null;
 		}
 		Component BlankOrNull(Type type) {
-			if (blank && !type.IsAbstract && typeof(Component).IsAssignableFrom(type)) return AddComponent(type);
-			return null;
+			if (!blank || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
+			Component c = AddComponent(type);
+			// the prefab's parts that the component links to (public fields of a component type) are blank parts too:
+			// a child object each, holding a blank one of that type
+			foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)) {
+				if (f.IsInitOnly || f.FieldType.IsAbstract || !typeof(Component).IsAssignableFrom(f.FieldType) || f.GetValue(c) != null) continue;
+				GameObject part = new GameObject(f.Name, isAsset);
+				part.blank = true;
+				part.transform.parent = transform;
+				f.SetValue(c, part.AddComponent(f.FieldType));
+			}
+			return c;
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return FindComponent(type) ?? BlankOrNull(type); }
