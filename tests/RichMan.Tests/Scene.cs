@@ -47,4 +47,29 @@ static class Scene {
 		Engine.Tap(d.Rect.center.x, d.Rect.center.y);
 		Engine.Run(0.5f);
 	}
+	// Runs frames until the condition holds (true) or the simulated seconds pass (false).
+	public static bool Until(Func<bool> condition, float seconds) {
+		for (int i = 0; i < seconds * 30; i++) {
+			if (condition()) return true;
+			Engine.Frame();
+		}
+		return condition();
+	}
+
+	// Play, New game with the default rules (3 players, one human: character 0) on the map page `page`
+	// (0 Taiwan, 1 China), until the human's dice board is up.
+	public static void NewGame(int page = 0) {
+		Start();
+		Press("menu_btn_play");
+		Press("menu_play");
+		Engine.Run(1.5f);
+		for (int i = 0; i < page; i++) {
+			Engine.Tap(885, 163);
+			Engine.Run(1);
+		}
+		Press("menu_next");
+		Engine.Run(1.5f);
+		Press("menu_next");
+		Assert.True(Until(() => Find("button", "dice_board") != null, 90), "the human's turn never came");
+	}
 }
