@@ -5,12 +5,16 @@
 //   press NAME    tap the centre of the button drawn in the last frame whose image name (or text) is NAME
 //   screen        print what the last frame drew, one line each: button|image|label NAME-or-TEXT x y w h
 //   quit          (or the end of input) save PlayerPrefs and end
-// Option: --sale-mode NAME sets MySettings.APP_SALE_MODE before the scene is built. Debug.Log lines go to standard error.
+//   server on|off start or stop the game server's stand-in (with --server)
+// Options: --sale-mode NAME sets MySettings.APP_SALE_MODE before the scene is built; --server starts the game server's
+// stand-in in this process at $RICHMAN_SERVER (set to a free loopback port when unset). Debug.Log lines go to standard error.
 using System;
 using System.Globalization;
 using UnityEngine;
 
 public static class Host {
+	static GameServer server;
+
 	// The first scene: the main camera carrying Camera (orthographic, 320 world units from the centre to the top,
 	// one unit a pixel), RootViewController and ViewPlay, in that order.
 	public static GameObject BuildScene() {
@@ -33,8 +37,12 @@ public static class Host {
 					Console.Error.WriteLine("unknown sale mode: " + args[i]);
 					return 2;
 				}
+			} else if (args[i] == "--server") {
+				if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("RICHMAN_SERVER")))
+					Environment.SetEnvironmentVariable("RICHMAN_SERVER", GameServer.FreeUrl());
+				server = new GameServer(Environment.GetEnvironmentVariable("RICHMAN_SERVER"));
 			} else {
-				Console.Error.WriteLine("usage: RichManHost [--sale-mode NAME]");
+				Console.Error.WriteLine("usage: RichManHost [--sale-mode NAME] [--server]");
 				return 2;
 			}
 		}
@@ -78,6 +86,11 @@ public static class Host {
 			foreach (Drawn d in Engine.LastFrame)
 				Console.Out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:0.##} {3:0.##} {4:0.##} {5:0.##}",
 					d.Kind, d.Name.Replace("\r", "").Replace("\n", "\\n"), d.Rect.x, d.Rect.y, d.Rect.width, d.Rect.height));
+			return "ok";
+		case "server":
+			if (server == null || (rest != "on" && rest != "off")) return "error: usage: server on|off (with --server)";
+			if (rest == "on") server.Start();
+			else server.Stop();
 			return "ok";
 		default:
 			return "error: unknown command '" + cmd + "'";

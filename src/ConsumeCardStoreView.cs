@@ -62,6 +62,7 @@ public class ConsumeCardStoreView : BasicView
 			this.select_card_token = 100;
 			break;
 		case SALE_MODE.MODE_NORMAL:
+		default:
 			this.select_card_token = int.Parse(MyAppStore.payby("T", true, "C-" + MyAppStore.getCardsForSale()[select_card]));
 			GameData.loadOwnedCards();
 			break;
@@ -423,6 +424,7 @@ public class ConsumeCardStoreView : BasicView
 				switch (MySettings.APP_SALE_MODE)
 				{
 				case SALE_MODE.MODE_NORMAL:
+				default:
 					select_card_token = int.Parse(MyAppStore.payby("T", true, "C-" + card_num));
 					break;
 				case SALE_MODE.MODE_CN_WACH:

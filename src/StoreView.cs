@@ -142,15 +142,29 @@ public class StoreView : BasicView
 			GPStore.goInApp(itemIndex(ids));
 			break;
 		case "CM":
-			CMStore.goInApp(itemIndex(ids));
+			if (!tooDear(CMStore.STORE_TOKEN_COST_LIST, itemIndex(ids))) CMStore.goInApp(itemIndex(ids));
 			break;
 		case "WO":
-			WoStore.goInApp(itemIndex(ids));
+			if (!tooDear(WoStore.STORE_TOKEN_COST_LIST, itemIndex(ids))) WoStore.goInApp(itemIndex(ids));
 			break;
 		default:
 			payWith(currency(item), item);
 			break;
 		}
+	}
+
+	// the carrier items that their goInApp sells for ingots (ids above 7) are refused, with the message, when the ingots are short
+	private bool tooDear(int[] costs, int item)
+	{
+		if (item <= 7 || item >= costs.Length || costs[item] <= EncryptedPlayerPrefs.GetInt("ownedToken", 0)) return false;
+		refuse();
+		return true;
+	}
+
+	private void refuse()
+	{
+		playSound("Effect 00003");
+		showDialog(SYSTEM_MSG.msgType(5, 3));
 	}
 
 	private void payWith(string payby, string item)
@@ -159,8 +173,7 @@ public class StoreView : BasicView
 		int owned = payby == "R" ? GameData.ownedCoin : GameData.ownedToken;
 		if (owned < price)
 		{
-			playSound("Effect 00003");
-			showDialog(SYSTEM_MSG.msgType(5, 3));
+			refuse();
 			return;
 		}
 		playSound("pay");

@@ -155,8 +155,8 @@ public class ViewBase : MonoBehaviour {
 		return -y;
 	}
 
-	//where the asset bundles are downloaded from (only the asset-bundle sale modes use them)
+	//where the asset bundles are downloaded from (only the asset-bundle sale modes use them): the game server
 	public static string getAssetBundleURL() {
-		return "http://help.example/RichMan4FunAndroid/assetbundles/";
+		return Globals.serverURL + "assetbundles/";
 	}
 }

@@ -2,4 +2,8 @@
 public static class CHARTBOOST_Manager {
 	public static void cache_vedio() {
 	}
+	// whether a video is cached and ready to show
+	public static bool has_vedio() {
+		return false;
+	}
 }

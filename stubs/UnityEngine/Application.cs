@@ -1,4 +1,5 @@
-// Stand-in for the Unity 4 engine (UnityEngine): Application (an Android device with no network), SystemInfo,
+// Stand-in for the Unity 4 engine (UnityEngine): Application (an Android device whose network reaches only the game
+// server's stand-in on this machine), SystemInfo,
 // Debug (to standard error and Engine.Log) and PlayerPrefs (kept in one file).
 using System;
 using System.Collections.Generic;
@@ -15,7 +16,21 @@ namespace UnityEngine {
 
 	public static class Application {
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+		// The device reaches only this machine: reachable while the game server's address ($RICHMAN_SERVER, a loopback
+		// address) takes a connection.
+		public static NetworkReachability internetReachability {
+			get {
+				Uri u;
+				if (!Uri.TryCreate(Environment.GetEnvironmentVariable("RICHMAN_SERVER") ?? "", UriKind.Absolute, out u) || !u.IsLoopback)
+					return NetworkReachability.NotReachable;
+				try {
+					using (System.Net.Sockets.TcpClient c = new System.Net.Sockets.TcpClient()) {
+						if (c.ConnectAsync(u.Host, u.Port).Wait(1000)) return NetworkReachability.ReachableViaLocalAreaNetwork;
+					}
+				} catch (Exception) { }
+				return NetworkReachability.NotReachable;
+			}
+		}
 		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static string persistentDataPath {

@@ -1,6 +1,6 @@
 // Stand-in for the Unity 4 engine (UnityEngine): Resources (files under the build output's Resources/ folder; art
-// the repository lacks is served blank), TextAsset, Texture/Texture2D, AssetBundle/Caching, and WWW/WWWForm (no network:
-// every request ends at once with an error).
+// the repository lacks is served blank), TextAsset, Texture/Texture2D, AssetBundle/Caching, and WWW/WWWForm (real HTTP
+// to this machine's loopback only, e.g. the game-server stand-in; any other address answers "no network").
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -133,7 +133,7 @@ namespace UnityEngine {
 		static int BigEndian(byte[] b, int at, int n) { int v = 0; for (int i = 0; i < n; i++) v = v << 8 | b[at + i]; return v; }
 	}
 
-	// No bundle is ever downloaded here; an AssetBundle holds nothing.
+	// An AssetBundle here holds nothing: a downloaded bundle is a blank placeholder.
 	public class AssetBundle : Object {
 		public Object mainAsset { get { return null; } }
 		public bool Contains(string name) { return false; }
@@ -147,26 +147,94 @@ namespace UnityEngine {
 		public static long maximumAvailableDiskSpace { get { return maxSpace; } set { maxSpace = value; } }
 		public static bool IsVersionCached(string url, int version) { return false; }
 		public static bool CleanCache() { return true; }
+		// Bundles kept on disk (persistentDataPath/Cache), one file per bundle file name and CRC.
+		internal static string PathOf(string url, uint crc) {
+			string dir = Path.Combine(Application.persistentDataPath, "Cache");
+			Directory.CreateDirectory(dir);
+			return Path.Combine(dir, Path.GetFileName(new Uri(url).AbsolutePath) + "-" + crc.ToString("x8"));
+		}
 	}
 
-	// This machine has no network: a request is done at once, with the error "no network" and nothing received.
+	// The network reaches this machine only: a request to a loopback address (127.0.0.1, localhost) is real HTTP, sent at
+	// once and taken in on the next frame (the engine waits for the answer then, up to 10 s); any other address ends at
+	// once with the error "no network". A bundle is taken from the cache, or downloaded, checked against its CRC (CRC-32)
+	// and cached.
 	public class WWW : IDisposable {
+		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient(
+			new System.Net.Http.HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) };
 		readonly string _url;
-		public WWW(string url) { _url = url; }
-		public WWW(string url, WWWForm form) { _url = url; }
-		public WWW(string url, byte[] postData) { _url = url; }
-		public WWW(string url, byte[] postData, Hashtable headers) { _url = url; }
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
+		System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage> pending;
+		int sent;
+		string _error;
+		byte[] _bytes = new byte[0];
+		string cacheFile;
+		uint crc;
+		AssetBundle bundle;
+
+		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+		public WWW(string url, byte[] postData, Hashtable headers) {
+			_url = url;
+			sent = Time.frameCount;
+			Uri u;
+			if (!Uri.TryCreate(url, UriKind.Absolute, out u) || !u.IsLoopback) { _error = "no network"; return; }
+			var m = new System.Net.Http.HttpRequestMessage(postData == null ? System.Net.Http.HttpMethod.Get : System.Net.Http.HttpMethod.Post, u);
+			if (postData != null) {
+				m.Content = new System.Net.Http.ByteArrayContent(postData);
+				string type = headers != null && headers["Content-Type"] != null ? "" + headers["Content-Type"] : "application/x-www-form-urlencoded";
+				m.Content.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse(type);
+			}
+			pending = client.SendAsync(m);
+		}
+		WWW(string url, AssetBundle cached) { _url = url; bundle = cached; }
+		public static WWW LoadFromCacheOrDownload(string url, int version) { return LoadFromCacheOrDownload(url, version, 0); }
+		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) {
+			string file = Uri.IsWellFormedUriString(url, UriKind.Absolute) ? Caching.PathOf(url, crc) : null;
+			if (file != null && crc != 0 && File.Exists(file)) return new WWW(url, new AssetBundle { name = Path.GetFileName(file) });
+			WWW w = new WWW(url);
+			w.cacheFile = file;
+			w.crc = crc;
+			return w;
+		}
+
+		// Takes the answer in once the frame after the request has come.
+		void Finish() {
+			if (pending == null || Time.frameCount <= sent) return;
+			try {
+				System.Net.Http.HttpResponseMessage r = pending.Result;
+				_bytes = r.Content.ReadAsByteArrayAsync().Result;
+				if (!r.IsSuccessStatusCode) _error = (int)r.StatusCode + " " + r.ReasonPhrase;
+			} catch (AggregateException e) {
+				_error = e.InnerException != null ? e.InnerException.Message : e.Message;
+			}
+			pending = null;
+			if (cacheFile == null || _error != null) return;
+			if (crc != 0 && Crc32.Of(_bytes) != crc) { _error = "CRC mismatch"; return; }
+			File.WriteAllBytes(cacheFile, _bytes);
+			bundle = new AssetBundle { name = Path.GetFileName(cacheFile) };
+		}
 		public string url { get { return _url; } }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-		public string error { get { return "no network"; } }
-		public string text { get { return ""; } }
-		public byte[] bytes { get { return new byte[0]; } }
+		public bool isDone { get { Finish(); return pending == null; } }
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public string error { get { Finish(); return _error; } }
+		public string text { get { Finish(); return Encoding.UTF8.GetString(_bytes); } }
+		public byte[] bytes { get { Finish(); return _bytes; } }
 		public Texture2D texture { get { return new Texture2D(8, 8); } }
-		public AssetBundle assetBundle { get { return null; } }
+		public AssetBundle assetBundle { get { Finish(); return bundle; } }
 		public void Dispose() { }
+	}
+
+	// CRC-32 (IEEE), as the bundles' versions give it.
+	internal static class Crc32 {
+		public static uint Of(byte[] data) {
+			uint c = 0xFFFFFFFF;
+			foreach (byte b in data) {
+				c ^= b;
+				for (int k = 0; k < 8; k++) c = (c >> 1) ^ (0xEDB88320 & (uint)-(int)(c & 1));
+			}
+			return ~c;
+		}
 	}
 
 	public sealed class WWWForm {

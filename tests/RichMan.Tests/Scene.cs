@@ -15,11 +15,11 @@ static class Scene {
 		Engine.Log += line => { if (line.StartsWith("Exception")) Exceptions.Add(line); };
 	}
 
-	public static void Start(MySettings.SALE_MODE mode = MySettings.SALE_MODE._SALE_NORMAL_) {
+	public static void Start(MySettings.SALE_MODE mode = MySettings.SALE_MODE._SALE_NORMAL_, int seed = 1) {
 		string prefs = Path.Combine(Path.GetTempPath(), "richman-test-" + Guid.NewGuid().ToString("N") + ".txt");
 		Environment.SetEnvironmentVariable("RICHMAN_PREFS", prefs);
-		Environment.SetEnvironmentVariable("RICHMAN_SEED", "1");
-		Constants.rand = new System.Random(1);
+		Environment.SetEnvironmentVariable("RICHMAN_SEED", "" + seed);
+		Constants.rand = new System.Random(seed);
 		MySettings.APP_SALE_MODE = mode;
 		Engine.Reset();
 		Exceptions.Clear();
@@ -58,8 +58,8 @@ static class Scene {
 
 	// Play, New game with the default rules (3 players, one human: character 0) on the map page `page`
 	// (0 Taiwan, 1 China), until the human's dice board is up.
-	public static void NewGame(int page = 0) {
-		Start();
+	public static void NewGame(int page = 0, int seed = 1) {
+		Start(MySettings.SALE_MODE._SALE_NORMAL_, seed);
 		Press("menu_btn_play");
 		Press("menu_play");
 		Engine.Run(1.5f);

@@ -40,6 +40,11 @@ public class CharInfoView : BasicView
 	public void expireView()
 	{
 		enabled = true;
+		charId = ViewPlay.delegates.getCurrChar()._id;	// the winner, whose turn the victory check set
+		speakIndex = 0;
+		state = 1;
+		lockButton = true;
+		nextSpeak();
 	}
 	
 	void Awake()
@@ -102,6 +107,7 @@ public class CharInfoView : BasicView
 			if(Button(wholeScreen))
 			{
 				state = 0;
+				exitView();
 			}
 		}
 	}

@@ -3,8 +3,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-// The game's link to its server (login channels): every request is a WWW post to serverURL + a REQUEST_API name,
-// answered by a JSON object. With no login, or no answer, each caller takes its no-network path.
+// The game's link to its server (login channels; the asset-bundle channels ask it their bundles' versions): every
+// request is a WWW post to serverURL + a REQUEST_API name with the player's sid, answered by a JSON object. The server's
+// address is the setting RICHMAN_SERVER (unset: there is none). With no login, or no answer, each caller takes its
+// no-network path.
 public class Globals : MonoBehaviour
 {
 	private static Globals _Globals = null;
@@ -29,7 +31,7 @@ public class Globals : MonoBehaviour
 		_Globals = null;
 	}
 
-	public static string serverURL = Environment.GetEnvironmentVariable("RICHMAN_SERVER");
+	public static string serverURL { get { return Environment.GetEnvironmentVariable("RICHMAN_SERVER"); } }
 	public static bool isDoing = false;
 	public static Hashtable versions_table = null;
 	public static Hashtable shoplist = null;
@@ -89,12 +91,72 @@ public class Globals : MonoBehaviour
 		BasicView.showDialog(SYSTEM_MSG.msgType(5, 1));
 	}
 
+	private static void add(string key, int n)
+	{
+		EncryptedPlayerPrefs.SetInt(key, EncryptedPlayerPrefs.GetInt(key, 0) + n);
+	}
+
+	// what the server gave: "token" and "coin" counts, and "Items" as the daily board names them ("Rx100,C-3,TL-DO,M-0":
+	// R coins, C a consumer card, TL a dice tool, M a map ticket; xN a count)
 	private static void gain(Hashtable r)
 	{
-		EncryptedPlayerPrefs.SetInt("ownedToken", EncryptedPlayerPrefs.GetInt("ownedToken", 0) + Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_TOKEN]));
-		EncryptedPlayerPrefs.SetInt("ownedCoin", EncryptedPlayerPrefs.GetInt("ownedCoin", 0) + Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_COIN]));
-		GameData.loadOwnedToken();
-		GameData.loadOwnedCoin();
+		add("ownedToken", Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_TOKEN]));
+		add("ownedCoin", Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_COIN]));
+		foreach (string item in ("" + r["Items"]).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			string[] part = item.Split('x');
+			string[] code = part[0].Split('-');
+			int n = part.Length > 1 ? int.Parse(part[1]) : 1;
+			switch (code[0])
+			{
+			case "R": add("ownedCoin", n); break;
+			case "C": add("ownedCard" + code[1], n); break;
+			case "TL": add("ownedTool-" + code[1], n); break;
+			case "M": add("ownedMap" + code[1], n); break;
+			}
+		}
+		MyAppStore.checkMapCharCardState();
+	}
+
+	// this device's record as the server keeps it, and as ChoseRecordView shows it
+	private static Hashtable localRecord()
+	{
+		Hashtable r = new Hashtable();
+		r[UPLOAD_DATA_INDEX.TYPE_TOKEN] = GameData.ownedToken;
+		r[UPLOAD_DATA_INDEX.TYPE_COIN] = GameData.ownedCoin;
+		r[UPLOAD_DATA_INDEX.TYPE_TICKETS] = new ArrayList(GameData.ownedMaps);
+		r[UPLOAD_DATA_INDEX.TYPE_CCARDS] = new ArrayList(GameData.ownedCards);
+		r[UPLOAD_DATA_INDEX.TYPE_CHARS] = new ArrayList(GameData.ownedChars);
+		return r;
+	}
+
+	private static Hashtable shown(Hashtable r, string title)
+	{
+		Hashtable s = new Hashtable(r);
+		s["title"] = REQUEST_API.getString(title);
+		s["tickets"] = s["ccards"] = s["players"] = 0;
+		foreach (object n in (ArrayList)r[UPLOAD_DATA_INDEX.TYPE_TICKETS]) s["tickets"] = (int)s["tickets"] + Convert.ToInt32(n);
+		foreach (object n in (ArrayList)r[UPLOAD_DATA_INDEX.TYPE_CCARDS]) s["ccards"] = (int)s["ccards"] + Convert.ToInt32(n);
+		foreach (object n in (ArrayList)r[UPLOAD_DATA_INDEX.TYPE_CHARS]) s["players"] = (int)s["players"] + (Convert.ToInt32(n) > 0 ? 1 : 0);
+		return s;
+	}
+
+	private static bool sameRecord(Hashtable server, Hashtable local)
+	{
+		foreach (DictionaryEntry e in local)
+		{
+			if (MiniJSON.jsonEncode(e.Value) != MiniJSON.jsonEncode(server[e.Key])) return false;
+		}
+		return true;
+	}
+
+	private static void setEach(string key, object list)
+	{
+		ArrayList values = (ArrayList)list;
+		for (int i = 0; i < values.Count; i++)
+		{
+			EncryptedPlayerPrefs.SetInt(key + i, Convert.ToInt32(values[i]));
+		}
 	}
 
 	private static List<Hashtable> rows(object list)
@@ -108,12 +170,33 @@ public class Globals : MonoBehaviour
 	}
 
 	//--------------------------- start, login ---------------------------
+	// at start (the loading screen waits): the short-cut question once, the bundles' versions, then in login channels the
+	// login: the way asked once (ChoseRecordView), the account's record against this device's, the purchases check
+	// (MyAppStore.queryInventory), then finishLoginCheckPartII; the loading screen goes on when it is over or can't be made
 	public void awakeGlobal()
 	{
+		if (!MySettings.IS_LOGIN() && !MySettings.IS_ASSETBUNDLE_MODE()) return;	// a channel with no server
+		if (MySettings.IS_LOGIN() && PlayerPrefs.GetInt("askShortCut", 0) == 0)
+		{
+			ChoseRecordView.create(CHOSERECORD_STATE.SELECTION_QUICK_LINK);	// its buttons come back here
+			return;
+		}
 		StartCoroutine(request(r => {
 			versions_table = r != null ? r : new Hashtable();	// no answer: no server version, the cache decides
-			RootViewController.shareDelegate.contiPause();
+			if (r == null || !MySettings.IS_LOGIN() || LoginData.SIDUpDownloadable) loginDone();
+			else if (LoginData.askedloginTool())
+			{
+				if (ChoseRecordView.delegates() != null) ChoseRecordView.delegates().exitView();
+				socialType(LoginData.getUsingTool());
+			}
+			else ChoseRecordView.create(CHOSERECORD_STATE.SELECTION_LOGIN_WAY);
 		}, REQUEST_API.GET_VERSION, new string[0]));
+	}
+
+	private void loginDone()
+	{
+		if (ChoseRecordView.delegates() != null) ChoseRecordView.delegates().exitView();
+		RootViewController.shareDelegate.contiPause();
 	}
 
 	public void socialType(string type)
@@ -135,18 +218,35 @@ public class Globals : MonoBehaviour
 		LoginData.loginToolChecking = false;
 		if (userId == null)
 		{
-			LoginData.loginTool(0);	// the sign-in said no: back to the device login
+			LoginData.loginTool(0);	// the sign-in said no: the player chooses again
+			ChoseRecordView.create(CHOSERECORD_STATE.SELECTION_LOGIN_WAY);
 			return;
 		}
 		StartCoroutine(request(r => {
 			LoginData.loginSuccess = LoginData.SIDUpDownloadable = r != null;
+			LoginData.lastLoginDateTime = DateTime.Now;
 			if (r == null)
 			{
 				noNetwork();
+				loginDone();
 				return;
 			}
 			LoginData.mysid = "" + r["SID"];
-			LoginData.lastLoginDateTime = DateTime.Now;
+			LoginData.lastUploadDateTime = GiftView.getDateTime(Convert.ToInt64(r["LastUpload"]));
+			Hashtable server = r["Record"] as Hashtable;
+			if (server == null)
+			{
+				StartCoroutine(choseClient());	// a new account keeps this device's record
+			}
+			else if ("" + r["Status"] != REQUEST_LOGIN_STATUS.LOGIN_NORMAL && !sameRecord(server, localRecord()))
+			{
+				records = new List<Hashtable> { shown(server, "record_server"), shown(localRecord(), "record_local") };
+				ChoseRecordView.create(CHOSERECORD_STATE.SELECTION_RECORD);	// its buttons: choseServer or choseClient
+			}
+			else
+			{
+				MyAppStore.queryInventory();
+			}
 		}, REQUEST_API.CHECK_LOGIN, new string[] { "tool", tool, "id", userId }));
 	}
 
@@ -158,34 +258,60 @@ public class Globals : MonoBehaviour
 		}
 	}
 
+	// after the purchases check: the shop's lists and the game events, then the loading screen goes on
 	public void finishLoginCheckPartII()
 	{
-		if (SystemMsgView.delegates() != null)
-		{
-			SystemMsgView.delegates().conticlose();
-		}
+		call(s => {
+			if (s != null)
+			{
+				shoplist = (Hashtable)s["List"];
+				suitlist = new List<string>();
+				foreach (object id in (ArrayList)s["Suits"]) suitlist.Add("" + id);
+			}
+			call(e => {
+				if (e != null)
+				{
+					Activity.gameActivityList = (Hashtable)e["Events"];
+					Activity.collected = Convert.ToInt32(e["Collected"]);
+				}
+				if (SystemMsgView.delegates() != null) SystemMsgView.delegates().conticlose();
+				else loginDone();
+			}, REQUEST_API.GAMEACT_GET_LIST);
+		}, REQUEST_API.SHOP_LIST);
 	}
 
+	// the account's record replaces this device's: ingots, coins, map tickets, consumer cards and characters
 	public IEnumerator choseServer()
 	{
 		return request(r => {
 			if (r == null)
 			{
 				noNetwork();
+				loginDone();
 				return;
 			}
 			EncryptedPlayerPrefs.SetInt("ownedToken", Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_TOKEN]));
 			EncryptedPlayerPrefs.SetInt("ownedCoin", Convert.ToInt32(r[UPLOAD_DATA_INDEX.TYPE_COIN]));
-			GameData.loadOwnedToken();
-			GameData.loadOwnedCoin();
+			setEach("ownedMap", r[UPLOAD_DATA_INDEX.TYPE_TICKETS]);
+			setEach("ownedCard", r[UPLOAD_DATA_INDEX.TYPE_CCARDS]);
+			setEach("ownedChar", r[UPLOAD_DATA_INDEX.TYPE_CHARS]);
+			MyAppStore.checkMapCharCardState();
+			MyAppStore.queryInventory();
 		}, REQUEST_API.RECORD_DOWNLOAD, new string[0]);
 	}
 
+	// this device's record becomes the account's
 	public IEnumerator choseClient()
 	{
 		return request(r => {
-			if (r == null) noNetwork();
-		}, REQUEST_API.RECORD_UPLOAD, new string[] { "data", MiniJSON.jsonEncode(records[1]) });
+			if (r == null)
+			{
+				noNetwork();
+				loginDone();
+				return;
+			}
+			MyAppStore.queryInventory();
+		}, REQUEST_API.RECORD_UPLOAD, new string[] { "type", UPLOAD_DATA_INDEX.TYPE_ALL, "data", MiniJSON.jsonEncode(localRecord()) });
 	}
 
 	public IEnumerator choseNewRecord()
@@ -199,6 +325,7 @@ public class Globals : MonoBehaviour
 				return;
 			}
 			LoginData.mysid = "" + r["SID"];
+			_Globals.StartCoroutine(choseClient());
 		}, REQUEST_API.GET_SID, new string[] { "new", REQUEST_LOGIN_STATUS.NEW_N });
 	}
 
@@ -271,7 +398,8 @@ public class Globals : MonoBehaviour
 			}
 			Activity.gameActivityList["EVENT-" + Activity.collect_event_id()] = r["Event"];
 			gain(r);
-			CollectionActListView.create();
+			if (CollectionActListView.delegates() != null) CollectionActListView.delegates().exitView();
+			CollectionExchangeView.create("" + r["GiftID"]);	// its OK goes back to the list
 		}, REQUEST_API.GAMEACT_GET_REWARD, "EventID", "" + Activity.collect_event_id());
 	}
 
@@ -281,10 +409,13 @@ public class Globals : MonoBehaviour
 			REQUEST_API.GAMEACT_ADD_COLLECT_CHAR, "char", "" + info["hiding_char"], "step", "" + info["hiding_step"]);
 	}
 
-	//--------------------------- ad videos (no video service: never offered) ---------------------------
+	//--------------------------- ad videos ---------------------------
+	// a video that skips a penalty is offered, once a turn, to a logged-in player when the ad service has one ready
 	public static bool check_InGameADVedio()
 	{
-		return false;
+		if (!online() || LoginData.askedInGameADVedio || !CHARTBOOST_Manager.has_vedio()) return false;
+		LoginData.askedInGameADVedio = true;
+		return true;
 	}
 
 	public static void check_ADVedio(Hashtable info)
@@ -424,13 +555,17 @@ public class Globals : MonoBehaviour
 		}, REQUEST_API.ACTGIFT_GET_GIFT, "GiftID", "" + gift["GiftID"]);
 	}
 
+	// the board notices, then the activities
 	public void updateList_Act()
 	{
-		call(r => {
-			Activity.actDownloaded = r != null;
-			if (r != null) Activity.activityList = rows(r["List"]);
-			ActivityListView.updateMessage();
-		}, REQUEST_API.ACT_GET_LIST);
+		call(n => {
+			Activity.noticeList = n == null ? null : rows(n["List"]);
+			call(r => {
+				Activity.actDownloaded = r != null;
+				if (r != null) Activity.activityList = rows(r["List"]);
+				ActivityListView.updateMessage();
+			}, REQUEST_API.ACT_GET_LIST);
+		}, REQUEST_API.GET_NOTICE);
 	}
 
 	public void check_Daily_Gift(string day)
@@ -443,8 +578,9 @@ public class Globals : MonoBehaviour
 			}
 			Activity.dailyActivity = (Hashtable)r["Daily"];
 			Activity.daily_day = Convert.ToInt32(r["Day"]);
+			LoginData.giftDate = "" + GiftView.getTime(DateTime.Today);
 			gain(r);
-			GiftView.create("" + r["GiftID"]);
+			GiftView.create("" + r["Items"]);	// empty: today's gift was taken, the board only
 		}, REQUEST_API.DAILY_CHECK, "day", day);
 	}
 }

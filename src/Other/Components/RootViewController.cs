@@ -298,6 +298,8 @@ public class RootViewController : MonoBehaviour {
 		switch (MySettings.APP_SALE_MODE) {
 			case SALE_MODE.GOOGLE_PLAY:
 			case SALE_MODE.GOOGLE_PLAY_SWD:
+			case SALE_MODE.LANRIVIK_TRIAL:	// the month's interstitial (BankCaculateView), which pauses the game until closeFullAd
+			case SALE_MODE.SELL_LANRIVIK:
 				break;
 			default:
 				return;

@@ -202,7 +202,7 @@ public class LoadingView : BasicView
 
         for (int i=0; i<keys.Length; i++){
             string cacheCRCstr = EncryptedPlayerPrefs.GetString("CRC_" + keys[i], null);
-            string serverCRCstr = string.Empty + Globals.versions_table[keys[i]];
+            string serverCRCstr = string.Empty + Globals.versions_table?[keys[i]];
             string cacheVersion = string.Empty;
             if (cacheCRCstr == null || !cacheCRCstr.Contains("&"))
             {

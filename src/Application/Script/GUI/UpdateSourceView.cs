@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // LoadingView found its asset bundles missing or out of date: download them (the server's versions are known),
-// or ask the server again (it did not answer); back leaves the game, which cannot run without them.
+// or ask the server (again, when it did not answer); back leaves the game, which cannot run without them.
 public class UpdateSourceView : BasicView
 {
 	private static UpdateSourceView _UpdateSourceView = null;
@@ -11,6 +11,13 @@ public class UpdateSourceView : BasicView
 	}
 	public static void create()
 	{
+		if (Globals.versions_table == null)
+		{
+			// the server was not asked yet (a channel with no login): ask it, and look again
+			RootViewController.shareDelegate.pause("LoadingView.delegates", "prepareToLoadAssetBundles");
+			Globals.create();
+			return;
+		}
 		if (delegates() == null)
 		{
 			ViewPlay.delegates.gameObject.AddComponent<UpdateSourceView>();

@@ -467,6 +467,7 @@ public class MainInfoView : BasicView {
 			}
 		}
 
+		if (Globals.delegates() == null) Globals.create();	// the dice tools below ask Globals in every channel
 		diceRect.x = screenWidth - 196 - 260;
 		diceRect.y = screenHeight - 99 + 20;
 		if(diceo > 0) {

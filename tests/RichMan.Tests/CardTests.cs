@@ -1,0 +1,238 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Cards in a new game from the host (issue 10): the card shop (U14) and using a card from the HUD's card button (U15), with
+// the choice each card asks for and the animation it starts; each hands the turn back (the human's dice board comes again).
+public class CardTests {
+	internal static Char Human { get { return ViewPlay.delegates.getCurrChar(); } }
+
+	// Puts the current player on the first tile `tile` of the map and ends the walk there, as a card's flight does (FlySword).
+	internal static Char Land(int tile) {
+		BackGroundView bg = ViewPlay.imgBG;
+		int n = 0;
+		while (bg.map(1, n % bg.Num0, n / bg.Num0) != tile) n++;
+		Char ch = Human;
+		ch.currPos = CGPoint.CGPointMake(n % bg.Num0, n / bg.Num0);
+		bg.moveImageView(ch.imgChar, ch.currPos);
+		bg.moveScreenToPoint(ch.currPos);
+		RootViewController.shareDelegate.gamedata.steps = RootViewController.shareDelegate.gamedata.step = 0;
+		bg.startWalking();
+		return ch;
+	}
+
+	// Taps the middle of a board sprite (named "imgRoad (x,y)" or "imgLand (x,y)") where the camera shows it.
+	internal static void TapBoard(string name) {
+		exSprite s = GameObject.Find(name).GetComponent<exSprite>();
+		Vector3 c = Camera.main.WorldToScreenPoint(s.transform.position + new Vector3(s.width / 2, -s.height / 2, 0));
+		Engine.Tap(c.x, 640 - c.y);
+		Engine.Run(0.2f);
+	}
+
+	// Taps the centre of the last image named `name` (the game's unnamed buttons are drawn over an image).
+	internal static void TapImage(string name) {
+		Engine.Run(0.5f); // the view slides in
+		Drawn d = Scene.Find("image", name);
+		Assert.True(d != null, "no image " + name + ": " + string.Join(" ", Engine.LastFrame.Select(x => x.Kind[0] + ":" + x.Name)).Replace("\n", "|"));
+		Engine.Tap(d.Rect.center.x, d.Rect.center.y);
+		Engine.Run(0.5f);
+	}
+
+	// Runs until the human's dice board comes again, taking the first way at crossings and declining what tiles offer.
+	internal static bool TurnBack(float seconds = 90) {
+		bool b = Scene.Until(() => {
+			if (Scene.Find("button", "dice_board") != null) return true;
+			if (SelectDirView.delegates() != null && Scene.Find("image", "select_arr") != null) TapImage("select_arr"); // a crossing
+			else if (Scene.Find("button", "exit") != null) Scene.Press("exit"); // declines what the tile offers (land, shop, lottery)
+			return false;
+		}, seconds);
+		if (!b) Assert.True(false, "stuck: " + Human._id + " " + Human.go_state + " " + ViewPlay.delegates.happendEvent + " " + string.Join(",", ViewPlay.delegates.GetComponents<MonoBehaviour>().Where(m => m.enabled).Select(m => m.GetType().Name)) + " " + string.Join(" ", Engine.LastFrame.Select(x => x.Kind[0] + ":" + x.Name)).Replace("\n", "|") + string.Join("\n", Scene.Exceptions));
+		return b;
+	}
+
+	// Another player, put beside the human on the road (as its walk would) so that the cards see it.
+	static Char Neighbour(CGPoint at = null) {
+		Char ai = ViewPlay.delegates.getIdChar(RootViewController.shareDelegate.gamedata.playTurnIds.First(t => t != Human._id));
+		ai.currPos = at ?? CGPoint.CGPointMake(Human.currPos.x - 1, Human.currPos.y);
+		ViewPlay.imgBG.moveImageView(ai.imgChar, ai.currPos, 0);
+		return ai;
+	}
+
+	// Gives the human the card `id` alone and uses it from the HUD: the card button, then OK; picks the player `target`
+	// when the card asks for one, and the board sprite `place` (then the HUD's OK) when it asks for a land or a road.
+	static void UseCard(int id, Char target = null, string place = null) {
+		Human.allCards.Clear();
+		Human.allCards.Add(id);
+		Scene.Press("info_card");
+		Scene.Press("ok");
+		if (target != null) {
+			Assert.True(Scene.Until(() => SelectCharView.delegates() != null && SelectCharView.delegates().enabled, 5));
+			TapImage("player" + (target._id + 1) + "_1");
+		}
+		if (place != null) {
+			Assert.True(Scene.Until(() => MainInfoView.delegates().showOX, 5));
+			Engine.Run(1); // the map scrolls to the player
+			TapBoard(place);
+			TapImage("btn_ok_s");
+		}
+	}
+
+	[Fact]
+	public void TheCardShopSellsForCardPointsBuysBackAtHalfAndHoldsTwentyCards() {
+		Scene.NewGame();
+		Char ch = Human;
+		ch.cardPoint = 200; // more than a card costs
+		Land((int)MAP_ID.MAP_ROAD_CARDSTORE);
+		Assert.True(Scene.Until(() => CardStoreView.delegates() != null && CardStoreView.delegates().enabled, 2));
+		CardStoreView shop = CardStoreView.delegates();
+		int card = (int)shop.storeCards[5], mine = ch.allCards[0], held = ch.allCards.Count;
+		TapImage("card_" + (card + 1));
+		Scene.Press("shop_w1");
+		Assert.Equal(200 - Constants._CARD_PRICE_[card], ch.cardPoint);
+		Assert.Equal(held + 1, ch.allCards.Count);
+		Assert.Equal(card, ch.allCards.Last());
+		Assert.Equal(11, shop.storeCards.Count);
+		Drawn own = Engine.LastFrame.Find(d => d.Name == "card_" + (mine + 1) && d.Rect.y == 480); // the player's row
+		Engine.Tap(own.Rect.center.x, own.Rect.center.y);
+		Engine.Run(0.5f);
+		Scene.Press("shop_w2");
+		Assert.Equal(200 - Constants._CARD_PRICE_[card] + Constants._CARD_PRICE_[mine] / 2, ch.cardPoint);
+		Assert.Equal(held, ch.allCards.Count);
+		Assert.DoesNotContain(mine, ch.allCards.Take(1));
+		while (ch.allCards.Count < 20) ch.allCards.Add(mine);
+		int points = ch.cardPoint;
+		TapImage("card_" + ((int)shop.storeCards[0] + 1));
+		Scene.Press("shop_w1");
+		Assert.Equal(20, ch.allCards.Count);
+		Assert.Equal(points, ch.cardPoint);
+		Assert.NotNull(Scene.Find("label", SYSTEM_MSG.msgType((int)MSG_TYPE.MSG_DIALOG, 4))); // "no room"
+		Scene.Press("exit");
+		Assert.True(TurnBack());
+		Assert.Empty(Scene.Exceptions);
+	}
+
+	[Fact]
+	public void TheDiceCardWalksTheNumberChosenOnItsDice() {
+		Scene.NewGame();
+		Assert.Equal((int)CARD_ID._CARD_ASSIGN_DICE_, Human.allCards[0]); // the first of the starting cards
+		Scene.Press("info_card");
+		Scene.Press("ok");
+		Assert.True(Scene.Until(() => SelectDiceView.delegates() != null && SelectDiceView.delegates().enabled, 5));
+		Engine.Run(0.5f);
+		Drawn four = Engine.LastFrame.FindAll(d => d.Name == "die")[3];
+		Engine.Tap(four.Rect.center.x, four.Rect.center.y);
+		Engine.Run(0.6f);
+		Assert.Equal(4, RootViewController.shareDelegate.gamedata.steps);
+		Assert.DoesNotContain((int)CARD_ID._CARD_ASSIGN_DICE_, Human.allCards);
+		Assert.True(TurnBack());
+		Assert.Empty(Scene.Exceptions);
+	}
+
+	[Fact]
+	public void TheStopCardHoldsThePlayerChosenOnTheBoard() {
+		Scene.NewGame();
+		Char ai = Neighbour();
+		UseCard((int)CARD_ID._CARD_STOP_, ai);
+		Assert.True(TurnBack(5)); // the human's turn goes on
+		Assert.True(ai.isUnableMove());
+		Assert.Empty(Human.allCards);
+		Assert.Empty(Scene.Exceptions);
+	}
+
+	[Fact]
+	public void TheRobCardTakesTheCardChosenFromTheOtherPlayersHand() {
+		Scene.NewGame();
+		Char ai = Neighbour();
+		ai.allCards.Clear();
+		ai.allCards.AddRange(new[] { 5, 6, 7 });
+		UseCard((int)CARD_ID._CARD_T_ROB_CARD_, ai);
+		Assert.True(Scene.Until(() => AskSelectCardView.delegates() != null && AskSelectCardView.delegates().enabled, 5));
+		Scene.Press("card_7"); // card 6
+		Assert.True(TurnBack(10));
+		Assert.Equal(new[] { 6 }, Human.allCards);
+		Assert.Equal(new[] { 5, 7 }, ai.allCards);
+		Assert.Empty(Scene.Exceptions);
+	}
+
+	[Fact]
+	public void TheBarrierCardGoesOnTheRoadTappedOnTheBoard() {
+		Scene.NewGame();
+		CGPoint road = CGPoint.CGPointMake(Human.currPos.x + 1, Human.currPos.y);
+		UseCard((int)CARD_ID._CARD_BARRIER_, null, "imgRoad (" + road.ToString() + ")");
+		Assert.True(TurnBack(5));
+		Assert.NotNull(ViewPlay.imgBG.getNPC((int)NPC_ID._NPC_FREE_BARRIER_, road));
+		Assert.Empty(Human.allCards);
+		Assert.Empty(Scene.Exceptions);
+	}
+
+	// The house lands nearest to the player (freed: the AIs may have bought them).
+	static BuildData[] LandsNear(Char ch) {
+		foreach (BuildData b in ViewPlay.imgBG.unBuildData) if (b.buType == 0) b.landLost();
+		return ViewPlay.imgBG.unBuildData.Cast<BuildData>().Where(b => b.buType == 0)
+			.OrderBy(b => Mathf.Abs(b.buPos.x - ch.currPos.x) + Mathf.Abs(b.buPos.y - ch.currPos.y)).ToArray();
+	}
+
+	// A card used from the HUD on the target it asks for starts its animation, which does what the card does, ends, and
+	// the turn comes back to the human.
+	[Theory]
+	[InlineData(CARD_ID._CARD_LISHIAUYAU_, "FlySword")]		// the human flies to the road chosen
+	[InlineData(CARD_ID._CARD_SUPERMAN_, "FlySword")]		// the player chosen (the human) is flown to the road chosen
+	[InlineData(CARD_ID._CARD_JEREMY_, "Jeremy")]			// the human and the player chosen swap places
+	[InlineData(CARD_ID._CARD_LINNER_, "PureGod")]			// the bad gods on the board turn good
+	[InlineData(CARD_ID._CARD_NUCLEAR_, "Nuclear")]			// the land chosen burns, the players around go to hospital
+	[InlineData(CARD_ID._CARD_MONSTER_, "Monster")]			// the building chosen is razed
+	[InlineData(CARD_ID._CARD_BUILDUP_, "BuildMan")]		// the human's land chosen gets a floor
+	[InlineData(CARD_ID._CARD_DESTROY_BUILD_, "DestroyCar")]	// the building chosen loses a floor
+	[InlineData(CARD_ID._CARD_CLEAN_, "Cleaner")]			// the roadblocks ahead are swept away
+	[InlineData(CARD_ID._CARD_ANU_, "BombVoodoo")]			// the other players are bombed to hospital
+	[InlineData(CARD_ID._CARD_SETUP_, "PoliceCar")]			// the player chosen goes to jail
+	public void ACardsAnimationDoesWhatTheCardSaysAndHandsTheTurnBack(CARD_ID card, string animation) {
+		Scene.NewGame();
+		Char me = Human;
+		BuildData[] lands = LandsNear(me);
+		BuildData their = lands[0], own = lands[1];
+		BackGroundView bg = ViewPlay.imgBG;
+		int n = 0; // the neighbour stands on a road beside their land
+		while (bg.map(0, (int)their.buPos.x - 1 + n % 3, (int)their.buPos.y - 1 + n / 3) is int r && (r <= 0 || r >= 101)) n++;
+		Char ai = Neighbour(CGPoint.CGPointMake(their.buPos.x - 1 + n % 3, their.buPos.y - 1 + n / 3));
+		CGPoint theirs = CGPoint.CGPointMake(ai.currPos.x, ai.currPos.y), road = CGPoint.CGPointMake(me.currPos.x + 3, me.currPos.y);
+		their.upgradeLand(ai._id); their.upgradeLand(); their.upgradeLand(); their.updateLandBuildImage(true); // two floors
+		own.upgradeLand(me._id); own.updateLandBuildImage(true);
+		CGPoint ahead = CGPoint.CGPointMake(me.checkForNextStep(2, true)[1][0], me.checkForNextStep(2, true)[1][1]);
+		ViewPlay.imgBG.useBarrier(ahead);
+		Func<int, bool> badGods = id => id == 814 || id == 815 || id == 816 || id == 817 || id == 819;
+		if (card == CARD_ID._CARD_LINNER_) { // a bad god on the board, as the new day puts one after the first month
+			NPC god = NPC.newGodNPC((int)NPC_ID._NPC_MONSTER_);
+			god.putNPCAt(god.npcPos);
+			ViewPlay.imgBG.npcData.Add(god);
+		}
+		string roadName = "imgRoad (" + road.ToString() + ")", theirName = "imgLand (" + their.buPos.ToString() + ")";
+		switch (card) {
+			case CARD_ID._CARD_LISHIAUYAU_: UseCard((int)card, null, roadName); break;
+			case CARD_ID._CARD_SUPERMAN_: UseCard((int)card, me, roadName); break;
+			case CARD_ID._CARD_JEREMY_: case CARD_ID._CARD_SETUP_: UseCard((int)card, ai); break;
+			case CARD_ID._CARD_NUCLEAR_: case CARD_ID._CARD_MONSTER_: case CARD_ID._CARD_DESTROY_BUILD_: UseCard((int)card, null, theirName); break;
+			case CARD_ID._CARD_BUILDUP_: UseCard((int)card, null, "imgLand (" + own.buPos.ToString() + ")"); break;
+			default: UseCard((int)card); break;
+		}
+		Func<bool> playing = () => ViewPlay.delegates.GetComponent(animation) is Behaviour b && b.enabled; // views end disabled
+		Assert.True(Scene.Until(playing, 10), animation + " never started");
+		Assert.True(Scene.Until(() => !playing(), 20), animation + " never ended");
+		Assert.True(TurnBack());
+		switch (card) {
+			case CARD_ID._CARD_LISHIAUYAU_: case CARD_ID._CARD_SUPERMAN_: Assert.Equal(road.ToString(), me.currPos.ToString()); break;
+			case CARD_ID._CARD_JEREMY_: Assert.Equal(theirs.ToString(), me.currPos.ToString()); break;
+			case CARD_ID._CARD_LINNER_: Assert.DoesNotContain(ViewPlay.imgBG.npcData.Cast<NPC>(), n => badGods(n.npcId)); break;
+			case CARD_ID._CARD_NUCLEAR_: Assert.Equal(0, their.buFloor); Assert.True(ai.inHospitalDays() > 0); break;
+			case CARD_ID._CARD_MONSTER_: Assert.Equal(0, their.buFloor); break;
+			case CARD_ID._CARD_BUILDUP_: Assert.Equal(1, own.buFloor); break;
+			case CARD_ID._CARD_DESTROY_BUILD_: Assert.Equal(1, their.buFloor); break;
+			case CARD_ID._CARD_CLEAN_: Assert.Null(ViewPlay.imgBG.getNPC((int)NPC_ID._NPC_FREE_BARRIER_, ahead)); break;
+			case CARD_ID._CARD_ANU_: Assert.True(ai.inHospitalDays() > 0); break;
+			case CARD_ID._CARD_SETUP_: Assert.True(ai.inJailDays() > 0); break;
+		}
+		Assert.DoesNotContain((int)card, me.allCards);
+		Assert.Empty(Scene.Exceptions);
+	}
+}
