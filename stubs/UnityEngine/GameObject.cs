@@ -92,12 +92,15 @@ namespace UnityEngine {
 			// a child object each, holding a blank one of that type
 			foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)) {
 				if (f.IsInitOnly || f.FieldType.IsAbstract || !typeof(Component).IsAssignableFrom(f.FieldType) || f.GetValue(c) != null) continue;
-				GameObject part = new GameObject(f.Name, isAsset);
-				part.blank = true;
-				part.transform.parent = transform;
-				f.SetValue(c, part.AddComponent(f.FieldType));
+				f.SetValue(c, BlankPart(f.Name, f.FieldType));
 			}
 			return c;
+		}
+		Component BlankPart(string name, Type type) {
+			GameObject part = new GameObject(name, isAsset);
+			part.blank = true;
+			part.transform.parent = transform;
+			return part.AddComponent(type);
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return FindComponent(type) ?? BlankOrNull(type); }
@@ -123,7 +126,10 @@ namespace UnityEngine {
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component {
 			List<Component> found = InChildren(typeof(T), includeInactive, false);
-			if (found.Count == 0 && blank) { Component c = BlankOrNull(typeof(T)); if (c != null) found.Add(c); }
+			// asked for all its parts of a type, a blank prefab gets three blank child parts: the most the one caller (LandInfoView)
+			// reads; their names are unknown (named after the type), so the roles it finds by name fall back to the first part
+			if (found.Count == 0 && blank && !typeof(T).IsAbstract)
+				for (int i = 1; i <= 3; i++) found.Add(BlankPart(typeof(T).Name + " " + i, typeof(T)));
 			return found.ConvertAll(c => (T)c).ToArray();
 		}
 		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }

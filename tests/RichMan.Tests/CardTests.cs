@@ -219,19 +219,20 @@ public class CardTests {
 		Func<bool> playing = () => ViewPlay.delegates.GetComponent(animation) is Behaviour b && b.enabled; // views end disabled
 		Assert.True(Scene.Until(playing, 10), animation + " never started");
 		Assert.True(Scene.Until(() => !playing(), 20), animation + " never ended");
+		Func<bool> done = () => card switch {
+			CARD_ID._CARD_LISHIAUYAU_ or CARD_ID._CARD_SUPERMAN_ => me.currPos.ToString() == road.ToString(),
+			CARD_ID._CARD_JEREMY_ => me.currPos.ToString() == theirs.ToString(),
+			CARD_ID._CARD_LINNER_ => !bg.npcData.Cast<NPC>().Any(np => badGods(np.npcId)),
+			CARD_ID._CARD_NUCLEAR_ => their.buFloor == 0 && ai.inHospitalDays() > 0,
+			CARD_ID._CARD_MONSTER_ => their.buFloor == 0,
+			CARD_ID._CARD_BUILDUP_ => own.buFloor == 1,
+			CARD_ID._CARD_DESTROY_BUILD_ => their.buFloor == 1,
+			CARD_ID._CARD_CLEAN_ => bg.getNPC((int)NPC_ID._NPC_FREE_BARRIER_, ahead) == null,
+			CARD_ID._CARD_ANU_ => ai.inHospitalDays() > 0,
+			_ => ai.inJailDays() > 0, // the police card
+		};
+		Assert.True(Scene.Until(done, 10), "no effect");
 		Assert.True(TurnBack());
-		switch (card) {
-			case CARD_ID._CARD_LISHIAUYAU_: case CARD_ID._CARD_SUPERMAN_: Assert.Equal(road.ToString(), me.currPos.ToString()); break;
-			case CARD_ID._CARD_JEREMY_: Assert.Equal(theirs.ToString(), me.currPos.ToString()); break;
-			case CARD_ID._CARD_LINNER_: Assert.DoesNotContain(ViewPlay.imgBG.npcData.Cast<NPC>(), n => badGods(n.npcId)); break;
-			case CARD_ID._CARD_NUCLEAR_: Assert.Equal(0, their.buFloor); Assert.True(ai.inHospitalDays() > 0); break;
-			case CARD_ID._CARD_MONSTER_: Assert.Equal(0, their.buFloor); break;
-			case CARD_ID._CARD_BUILDUP_: Assert.Equal(1, own.buFloor); break;
-			case CARD_ID._CARD_DESTROY_BUILD_: Assert.Equal(1, their.buFloor); break;
-			case CARD_ID._CARD_CLEAN_: Assert.Null(ViewPlay.imgBG.getNPC((int)NPC_ID._NPC_FREE_BARRIER_, ahead)); break;
-			case CARD_ID._CARD_ANU_: Assert.True(ai.inHospitalDays() > 0); break;
-			case CARD_ID._CARD_SETUP_: Assert.True(ai.inJailDays() > 0); break;
-		}
 		Assert.DoesNotContain((int)card, me.allCards);
 		Assert.Empty(Scene.Exceptions);
 	}

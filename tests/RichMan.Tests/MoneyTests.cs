@@ -38,16 +38,17 @@ public class MoneyTests {
 		return Scene.Find("button", "dice_board") != null;
 	}
 
-	// Plays the human's turn: the dice, then whatever the turn offers (its last button, or a dialog's "ok"), to the next turn.
+	// Plays the human's turn: the dice, then whatever the turn offers (exit, else its last button, else a dialog's "ok"), to
+	// the human's next turn.
 	static void PlayTurn() {
 		Scene.Press("dice_board");
 		for (int i = 0; i < 300 && !HumansTurn(); i++) {
-			Drawn b = Engine.LastFrame.FindLast(d => d.Kind == "button" && d.Rect.center != new Vector2(17, 611));
+			Drawn b = Scene.Find("button", "exit") ?? Engine.LastFrame.FindLast(d => d.Kind == "button" && d.Rect.center != new Vector2(17, 611));
 			if (b == null) b = Scene.Find("image", "ok");
 			if (b != null) Tap(b);
 			Engine.Run(1);
 		}
-		Assert.True(HumansTurn(), "the human's next turn never came");
+		Assert.True(HumansTurn(), "the human's next turn never came " + string.Join(" | ", Engine.LastFrame.ConvertAll(d => d.Kind + ":" + d.Name + d.Rect.center)));
 	}
 
 	// U11. Stopping at the bank: the ATM slider splits cash and deposit; the counter lends what is typed, at most 1.8 x the
@@ -107,16 +108,8 @@ public class MoneyTests {
 		ViewPlay.delegates.startBankInterestEvent(); // as the first turn of a month does
 		Assert.Equal(mine, me.bank);
 		Assert.Equal(others + others / 10, other.bank);
-		Engine.Run(1);
-		System.Console.WriteLine("DBGy " + (MainInfoView.delegates().loadImage("down_money") == null) + " " + GUI.matrix + " " + Screen.width + "x" + Screen.height);
-		System.Console.WriteLine("DBGx " + (BankCaculateView.delegates() == null ? "null" : BankCaculateView.delegates().enabled + "") + " main " + MainInfoView.delegates().enabled + " state " + RootViewController.shareDelegate.nowState);
-		for (int i = 0; i < 8; i++) { Engine.Run(1); System.Console.WriteLine("DBG" + i + " " + string.Join(" | ", Engine.LastFrame.ConvertAll(d => d.Kind + ":" + d.Name))); }
-		System.Console.WriteLine("DBG0 " + string.Join(" | ", Engine.LastFrame.ConvertAll(d => d.Kind + ":" + d.Name)));
-		Engine.Log += l => System.Console.WriteLine("LOG " + l);
+		Engine.Run(10); // the interest board, then the month's champion
 		Engine.Tap(480, 320);
-		System.Console.WriteLine("DBG " + string.Join(" | ", Engine.LastFrame.ConvertAll(d => d.Kind + ":" + d.Name)));
-		Engine.Run(3);
-		System.Console.WriteLine("DBG " + string.Join(" | ", Scene.Exceptions));
 		Assert.True(Scene.Until(HumansTurn, 10));
 		Assert.Equal(0, me.credit);
 		Assert.Equal(mine - 30000, me.bank);
@@ -159,6 +152,7 @@ public class MoneyTests {
 		stock.setRed();
 		StockSystem.sharedSystem().iterate(); // the next day's move
 		RootViewController.shareDelegate.intoStockView("buysale");
+		Engine.Run(0.5f);
 		Scene.Press("stock_btn_2");
 		Assert.NotNull(Scene.Find("label", SYSTEM_MSG.msgType(10, 6)));
 		Assert.False(TradeView.delegates().enabled);
@@ -260,9 +254,8 @@ public class MoneyTests {
 		Char me = Current;
 		BuildData lot = FreeLand();
 		lot.upgradeLand(me._id);
-		me.money = 0;
 		var money = new Dictionary<int, int>();
-		foreach (int id in Data.playTurnIds) money[id] = ViewPlay.delegates.getIdChar(id).money;
+		foreach (int id in Data.playTurnIds) money[id] = ViewPlay.delegates.getIdChar(id).money = id == me._id ? 0 : 1600;
 		int jackpot = Data.lottery;
 		MainInfoView.delegates().closeUserMainBar();
 		ViewPlay.imgBG.selectPoint = lot.buPos;

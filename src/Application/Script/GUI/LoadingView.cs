@@ -78,7 +78,7 @@ public class LoadingView : BasicView
         }
         else
         {
-            if(MySettings.APP_SALE_MODE == MySettings.SALE_MODE.BASIC
+            if(MySettings.IS_LOGIN()
                     && Globals.delegates() == null && !loadedAssets)
             {
                 RootViewController.shareDelegate.pause("LoadingView.delegates", "gotoMenu");

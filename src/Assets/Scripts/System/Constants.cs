@@ -73,7 +73,7 @@ public class Constants
 		new int[] { 200, 300, 500, 700, 900, 1200 }
 	};
 	public static int[] _ROULETTE_VALUE = { 1, 2, 3, 1, 2, 3 };	// six sectors; chosen
-	public static int[] _GOV_SALE_BASE_ADD_PRICE_ = { 1000, 5000, 10000 };	// auction raises; chosen
+	public static int[] _GOV_SALE_BASE_ADD_PRICE_ = { 1000, 100, 50 };	// auction raises of buttons 1-3: Char.saleAI checks it can pay 1000/100/50 for them
 	// the cards a development centre makes, one more per floor, and the rounds each takes; chosen
 	public static int[] _DEVELOP_CARD_ = { (int)CARD_ID._CARD_ASSIGN_DICE_, (int)CARD_ID._CARD_BARRIER_, (int)CARD_ID._CARD_BUILDUP_,
 		(int)CARD_ID._CARD_ANGLE_, (int)CARD_ID._CARD_NUCLEAR_ };
