@@ -8,18 +8,23 @@ using Xunit;
 public class CardTests {
 	internal static Char Human { get { return ViewPlay.delegates.getCurrChar(); } }
 
-	// Puts the current player on the first tile `tile` of the map and ends the walk there, as a card's flight does (FlySword).
+	// Puts the current player at `at` and ends its walk there, as a card's flight does (FlySword).
+	internal static Char LandAt(CGPoint at) {
+		Char ch = Human;
+		ch.currPos = CGPoint.CGPointMake(at.x, at.y);
+		ViewPlay.imgBG.moveImageView(ch.imgChar, ch.currPos);
+		ViewPlay.imgBG.moveScreenToPoint(ch.currPos);
+		RootViewController.shareDelegate.gamedata.steps = RootViewController.shareDelegate.gamedata.step = 0;
+		ViewPlay.imgBG.startWalking();
+		return ch;
+	}
+
+	// ... on the first tile `tile` of the map with no NPC on it.
 	internal static Char Land(int tile) {
 		BackGroundView bg = ViewPlay.imgBG;
 		int n = 0;
-		while (bg.map(1, n % bg.Num0, n / bg.Num0) != tile) n++;
-		Char ch = Human;
-		ch.currPos = CGPoint.CGPointMake(n % bg.Num0, n / bg.Num0);
-		bg.moveImageView(ch.imgChar, ch.currPos);
-		bg.moveScreenToPoint(ch.currPos);
-		RootViewController.shareDelegate.gamedata.steps = RootViewController.shareDelegate.gamedata.step = 0;
-		bg.startWalking();
-		return ch;
+		while (bg.map(1, n % bg.Num0, n / bg.Num0) != tile || bg.map(2, n % bg.Num0, n / bg.Num0) != 0) n++;
+		return LandAt(CGPoint.CGPointMake(n % bg.Num0, n / bg.Num0));
 	}
 
 	// Taps the middle of a board sprite (named "imgRoad (x,y)" or "imgLand (x,y)") where the camera shows it.
@@ -184,18 +189,19 @@ public class CardTests {
 	[InlineData(CARD_ID._CARD_MONSTER_, "Monster")]			// the building chosen is razed
 	[InlineData(CARD_ID._CARD_BUILDUP_, "BuildMan")]		// the human's land chosen gets a floor
 	[InlineData(CARD_ID._CARD_DESTROY_BUILD_, "DestroyCar")]	// the building chosen loses a floor
+	[InlineData(CARD_ID._CARD_DESTROY_CAR_, "DestroyChar")]		// the human's car wrecks a floor of the building it stops at
 	[InlineData(CARD_ID._CARD_CLEAN_, "Cleaner")]			// the roadblocks ahead are swept away
 	[InlineData(CARD_ID._CARD_ANU_, "BombVoodoo")]			// the other players are bombed to hospital
 	[InlineData(CARD_ID._CARD_SETUP_, "PoliceCar")]			// the player chosen goes to jail
 	public void ACardsAnimationDoesWhatTheCardSaysAndHandsTheTurnBack(CARD_ID card, string animation) {
 		Scene.NewGame();
 		Char me = Human;
-		BuildData[] lands = LandsNear(me);
-		BuildData their = lands[0], own = lands[1];
 		BackGroundView bg = ViewPlay.imgBG;
-		int n = 0; // the neighbour stands on a road beside their land
-		while (bg.map(0, (int)their.buPos.x - 1 + n % 3, (int)their.buPos.y - 1 + n / 3) is int r && (r <= 0 || r >= 101)) n++;
-		Char ai = Neighbour(CGPoint.CGPointMake(their.buPos.x - 1 + n % 3, their.buPos.y - 1 + n / 3));
+		Func<BuildData, CGPoint> beside = b => new[] { CGPoint.CGPointMake(b.buPos.x + 1, b.buPos.y), CGPoint.CGPointMake(b.buPos.x, b.buPos.y + 1) }
+			.FirstOrDefault(r => bg.getBuildData(r) == b && bg.map(1, (int)r.x, (int)r.y) == 0 && bg.map(2, (int)r.x, (int)r.y) == 0);
+		BuildData[] lands = LandsNear(me);
+		BuildData their = lands.First(b => beside(b) != null), own = lands.First(b => b != their);
+		Char ai = Neighbour(beside(their)); // on a plain road beside their land
 		CGPoint theirs = CGPoint.CGPointMake(ai.currPos.x, ai.currPos.y), road = CGPoint.CGPointMake(me.currPos.x + 3, me.currPos.y);
 		their.upgradeLand(ai._id); their.upgradeLand(); their.upgradeLand(); their.updateLandBuildImage(true); // two floors
 		own.upgradeLand(me._id); own.updateLandBuildImage(true);
@@ -214,6 +220,11 @@ public class CardTests {
 			case CARD_ID._CARD_JEREMY_: case CARD_ID._CARD_SETUP_: UseCard((int)card, ai); break;
 			case CARD_ID._CARD_NUCLEAR_: case CARD_ID._CARD_MONSTER_: case CARD_ID._CARD_DESTROY_BUILD_: UseCard((int)card, null, theirName); break;
 			case CARD_ID._CARD_BUILDUP_: UseCard((int)card, null, "imgLand (" + own.buPos.ToString() + ")"); break;
+			case CARD_ID._CARD_DESTROY_CAR_: // the next stop on a building wrecks a floor: the walk ends on their land
+				UseCard((int)card);
+				Assert.True(TurnBack(5));
+				LandAt(theirs);
+				break;
 			default: UseCard((int)card); break;
 		}
 		Func<bool> playing = () => ViewPlay.delegates.GetComponent(animation) is Behaviour b && b.enabled; // views end disabled
@@ -226,7 +237,7 @@ public class CardTests {
 			CARD_ID._CARD_NUCLEAR_ => their.buFloor == 0 && ai.inHospitalDays() > 0,
 			CARD_ID._CARD_MONSTER_ => their.buFloor == 0,
 			CARD_ID._CARD_BUILDUP_ => own.buFloor == 1,
-			CARD_ID._CARD_DESTROY_BUILD_ => their.buFloor == 1,
+			CARD_ID._CARD_DESTROY_BUILD_ or CARD_ID._CARD_DESTROY_CAR_ => their.buFloor == 1,
 			CARD_ID._CARD_CLEAN_ => bg.getNPC((int)NPC_ID._NPC_FREE_BARRIER_, ahead) == null,
 			CARD_ID._CARD_ANU_ => ai.inHospitalDays() > 0,
 			_ => ai.inJailDays() > 0, // the police card

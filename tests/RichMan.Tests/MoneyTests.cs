@@ -19,9 +19,7 @@ public class MoneyTests {
 		return Current;
 	}
 
-	static void Tap(Drawn d) {
-		Engine.Tap(d.Rect.center.x, d.Rect.center.y);
-	}
+	static void Tap(Drawn d) { Engine.Tap(d.Rect.center.x, d.Rect.center.y); }
 
 	// A key of the ATM pad (LoanView, TradeView), found by its label.
 	static void Key(string label, int times = 1) {
@@ -34,21 +32,19 @@ public class MoneyTests {
 		while (Data.isHoliday()) PlayTurn();
 	}
 
-	static bool HumansTurn() {
-		return Scene.Find("button", "dice_board") != null;
-	}
+	static bool HumansTurn() { return Scene.Find("button", "dice_board") != null; }
 
 	// Plays the human's turn: the dice, then whatever the turn offers (exit, else its last button, else a dialog's "ok"), to
 	// the human's next turn.
 	static void PlayTurn() {
 		Scene.Press("dice_board");
 		for (int i = 0; i < 300 && !HumansTurn(); i++) {
-			Drawn b = Scene.Find("button", "exit") ?? Engine.LastFrame.FindLast(d => d.Kind == "button" && d.Rect.center != new Vector2(17, 611));
-			if (b == null) b = Scene.Find("image", "ok");
+			Drawn b = Scene.Find("button", "exit") ?? Engine.LastFrame.FindLast(d => d.Kind == "button" && d.Rect.center != new Vector2(17, 611))
+				?? Scene.Find("image", "ok"); // not the HUD's face button
 			if (b != null) Tap(b);
 			Engine.Run(1);
 		}
-		Assert.True(HumansTurn(), "the human's next turn never came " + string.Join(" | ", Engine.LastFrame.ConvertAll(d => d.Kind + ":" + d.Name + d.Rect.center)));
+		Assert.True(HumansTurn(), "the human's next turn never came");
 	}
 
 	// U11. Stopping at the bank: the ATM slider splits cash and deposit; the counter lends what is typed, at most 1.8 x the
@@ -159,12 +155,11 @@ public class MoneyTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
-	static List<Drawn> NumberButtons() {
-		return Engine.LastFrame.FindAll(d => d.Kind == "button" && d.Rect.width == 60);
-	}
+	static List<Drawn> NumberButtons() { return Engine.LastFrame.FindAll(d => d.Kind == "button" && d.Rect.width == 60); }
 
-	// U13. On the lottery tile the player picks a free number for the ticket price, which goes to the jackpot; at the next
-	// visit that number is no button. On the draw day the holder of the drawn ball gets the jackpot, else it rolls over.
+	// U13. On the lottery tile the player picks a free number for the ticket price, which goes to the jackpot; the HUD's lotto
+	// button buys one at half price; at the next visit the numbers taken are no buttons. On the draw day the holder of the
+	// drawn ball gets the jackpot, else it rolls over.
 	[Fact]
 	public void ALotteryTicketIsBoughtOnTheTileAndTheDrawPaysOrRollsOver() {
 		Scene.NewGame();
@@ -179,6 +174,18 @@ public class MoneyTests {
 		Assert.Equal(GameData.aLottoAmount(), Data.lottery);
 
 		Assert.True(Scene.Until(HumansTurn, 120));
+		OpenDay();
+		money = me.money;
+		Scene.Press("info_shares");
+		Scene.Press("info_lotto");
+		Scene.Press("lotto_btn_1"); // one ticket at half price, its number picked for the player
+		Assert.True(Scene.Until(() => !LotteryView.delegates().enabled, 10));
+		Engine.Run(1);
+		Assert.Same(me, Current); // back to the HUD, the dice not yet thrown
+		Assert.True(HumansTurn());
+		Assert.Equal(2, me.lotteries.Split(',').Length);
+		Assert.Equal(money - GameData.aLottoAmount() / 2, me.money);
+
 		StopOn(MAP_ID.MAP_ROAD_LOTTERY);
 		ViewPlay.delegates.startLotteryEvent();
 		Assert.True(Scene.Until(() => NumberButtons().Count > 0, 5));
@@ -187,26 +194,20 @@ public class MoneyTests {
 
 		Assert.True(Scene.Until(HumansTurn, 120));
 		int jackpot = Data.lottery;
+		List<Char> players = Data.playTurnIds.ConvertAll(id => ViewPlay.delegates.getIdChar(id));
+		List<int> cash = players.ConvertAll(c => c.money);
+		List<string> tickets = players.ConvertAll(c => c.lotteries ?? "");
 		MainInfoView.delegates().closeUserMainBar();
 		ViewPlay.delegates.startRunLotteryEvent(); // as the first turn of the draw day does
 		Drawn ball = null;
 		Assert.True(Scene.Until(() => (ball = Engine.LastFrame.Find(d => d.Name.StartsWith("ball_"))) != null, 10));
 		string drawn = int.Parse(ball.Name.Substring(5)).ToString();
-		Char winner = null;
-		var before = new Dictionary<Char, int>();
-		foreach (int id in Data.playTurnIds) {
-			Char c = ViewPlay.delegates.getIdChar(id);
-			before[c] = c.money;
-			if (c.lotteries != null && new List<string>(c.lotteries.Split(',')).Contains(drawn)) winner = c;
-		}
+		int winner = tickets.FindIndex(t => System.Array.IndexOf(t.Split(','), drawn) >= 0);
 		Assert.True(Scene.Until(HumansTurn, 10));
-		if (winner == null) {
-			Assert.Equal(jackpot, Data.lottery);
-			Assert.Contains("5", me.lotteries);
-		} else {
-			Assert.Equal(0, Data.lottery);
-			Assert.Equal(before[winner] + jackpot, winner.money);
-			Assert.Equal(string.Empty, me.lotteries);
+		Assert.Equal(winner < 0 ? jackpot : 0, Data.lottery);
+		for (int i = 0; i < players.Count; i++) {
+			Assert.Equal(cash[i] + (i == winner ? jackpot : 0), players[i].money);
+			Assert.Equal(winner < 0 ? tickets[i] : "", players[i].lotteries ?? "");
 		}
 		Assert.Empty(Scene.Exceptions);
 	}

@@ -76,6 +76,27 @@ public class OnlineTests : IDisposable {
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	// The account on a new device (a new prefs file): the player picks the server's record, which applies.
+	[Fact]
+	public void ANewDeviceChoosesTheAccountsRecordFromTheServer() {
+		LogIn();
+		Scene.Press("menu_btn_gift");
+		Scene.Press("btnok_p");	// 100 coins, in the account's record
+		int coins = Owned("ownedCoin");
+		NewProcess();
+		Scene.Start(MySettings.SALE_MODE.BASIC);
+		Assert.True(Scene.Until(() => Shown("button", "board_btn_2"), 5));
+		Scene.Press("board_btn_2");
+		Scene.Press("options_w1_btn5");
+		Assert.True(Scene.Until(() => Shown("button", "record_btn1"), 5));
+		Assert.True(Said("" + coins));
+		Drawn server = Engine.LastFrame.Find(d => d.Name == "record_btn1");
+		Engine.Tap(server.Rect.center.x, server.Rect.center.y);
+		Assert.True(Scene.Until(() => Said(REQUEST_API.getString("update_source")), 5));
+		Assert.Equal(coins, Owned("ownedCoin"));
+		Assert.Empty(Scene.Exceptions);
+	}
+
 	// A channel with bundles and no login: the server asked first; stopped, the loading screen says so and retries.
 	[Fact]
 	public void ABundleChannelAsksTheServerAndRetriesWhenItIsStopped() {
@@ -133,7 +154,7 @@ public class OnlineTests : IDisposable {
 		Assert.Empty(Scene.Exceptions);
 	}
 
-	// NPC 807 put on the road and met as the walk does (ViewPlay.checkGameActivityNPC, NPC.work); then the event screen.
+	// NPC 807 met as the walk meets it (NPC.work); then the menu's event screen.
 	[Fact]
 	public void TheCollectionEventCountsNpc807AndGivesItsGiftOnce() {
 		LogIn();
@@ -173,7 +194,7 @@ public class OnlineTests : IDisposable {
 		Globals.delegates().downloadGameData();	// load_btn_2's call (on blank art it lies under load_btn_1)
 		Engine.Run(0.5f);
 		Assert.Equal(saved, PlayerPrefs.GetString("saveGameId[1]"));
-		LoginData.lastUploadDateTime = DateTime.Now.AddMinutes(-2);
+		LoginData.lastUploadDateTime = DateTime.Now.AddMinutes(-2);	// a minute must pass between two transfers
 		server.Stop();
 		Engine.Frame();
 		Scene.Press("load_btn_1");

@@ -116,6 +116,7 @@ public class Globals : MonoBehaviour
 			}
 		}
 		MyAppStore.checkMapCharCardState();
+		call(u => { }, REQUEST_API.RECORD_UPLOAD, "type", UPLOAD_DATA_INDEX.TYPE_ALL, "data", MiniJSON.jsonEncode(localRecord()));
 	}
 
 	// this device's record as the server keeps it, and as ChoseRecordView shows it
@@ -222,6 +223,7 @@ public class Globals : MonoBehaviour
 			ChoseRecordView.create(CHOSERECORD_STATE.SELECTION_LOGIN_WAY);
 			return;
 		}
+		if (LoginData.mysid == "") LoginData.mysid = EncryptedPlayerPrefs.GetString("mysid", "");	// this device's last sid
 		StartCoroutine(request(r => {
 			LoginData.loginSuccess = LoginData.SIDUpDownloadable = r != null;
 			LoginData.lastLoginDateTime = DateTime.Now;
@@ -231,21 +233,18 @@ public class Globals : MonoBehaviour
 				loginDone();
 				return;
 			}
-			LoginData.mysid = "" + r["SID"];
+			EncryptedPlayerPrefs.SetString("mysid", LoginData.mysid = "" + r["SID"]);
 			LoginData.lastUploadDateTime = GiftView.getDateTime(Convert.ToInt64(r["LastUpload"]));
 			Hashtable server = r["Record"] as Hashtable;
-			if (server == null)
+			if (server != null && "" + r["Status"] != REQUEST_LOGIN_STATUS.LOGIN_NORMAL && !sameRecord(server, localRecord()))
 			{
-				StartCoroutine(choseClient());	// a new account keeps this device's record
-			}
-			else if ("" + r["Status"] != REQUEST_LOGIN_STATUS.LOGIN_NORMAL && !sameRecord(server, localRecord()))
-			{
+				// the account was last used elsewhere (or this device is new to it): which record goes on
 				records = new List<Hashtable> { shown(server, "record_server"), shown(localRecord(), "record_local") };
 				ChoseRecordView.create(CHOSERECORD_STATE.SELECTION_RECORD);	// its buttons: choseServer or choseClient
 			}
 			else
 			{
-				MyAppStore.queryInventory();
+				StartCoroutine(choseClient());	// the account keeps this device's record
 			}
 		}, REQUEST_API.CHECK_LOGIN, new string[] { "tool", tool, "id", userId }));
 	}
@@ -324,7 +323,7 @@ public class Globals : MonoBehaviour
 				noNetwork();
 				return;
 			}
-			LoginData.mysid = "" + r["SID"];
+			EncryptedPlayerPrefs.SetString("mysid", LoginData.mysid = "" + r["SID"]);
 			_Globals.StartCoroutine(choseClient());
 		}, REQUEST_API.GET_SID, new string[] { "new", REQUEST_LOGIN_STATUS.NEW_N });
 	}

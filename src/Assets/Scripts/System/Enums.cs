@@ -18,7 +18,8 @@ public enum EVENT_ID {
 	_EVENT_CARD_USE_, _EVENT_CARD_STORE_, _EVENT_UPGRADE_LAND_, _EVENT_DEVELOP_, _EVENT_CHARGE_, _EVENT_NPC_WORK_, _EVENT_NEWS_,
 	_EVENT_DESTINY_, _EVENT_BANK_, _EVENT_BANK_CACULATE_, _EVENT_GAME_, _EVENT_SPC_SKILL_
 }
-public enum DO_STATE_ID { _DO_STAND, _DO_DICE, _DO_WALK, _DO_WALK_END, _DO_WALK_END_1, _DO_ARRIVE_ }
+// _DO_ARRIVE_ is the turn not yet rolled (_DO_STAND): LotteryView opened there from the HUD goes back to the HUD, else walks on
+public enum DO_STATE_ID { _DO_STAND, _DO_DICE, _DO_WALK, _DO_WALK_END, _DO_WALK_END_1, _DO_ARRIVE_ = _DO_STAND }
 // 0 up, 1 right, 2 down, 3 left: the order of ViewPlay.getPicRoadDirections' neighbours; (dir + 2) % 4 turns back
 public enum DIR_ID { DIR_UP, DIR_RIGHT, DIR_DOWN, DIR_LEFT }
 public enum DICE_MODE { _DICE_NORMAL_, _DICE_ODD_, _DICE_EVEN_ }
