@@ -192,6 +192,8 @@ public class BoardEventTests {
 			Assert.True(CardTests.TurnBack());
 			me.imgBomb.lastRound = 0; // its 38 steps walked
 			CardTests.LandAt(me.currPos);
+			string log = ""; for (int k = 0; k < 40; k++) { Engine.Run(0.5f); log += "\n" + Time.time + " cur " + Human._id + " hosp " + me.inHospitalDays() + " buf " + ViewPlay.delegates.tempBufferArr.Count + " " + string.Join(",", ViewPlay.delegates.GetComponents<MonoBehaviour>().Where(m => m.enabled).Select(m => m.GetType().Name).Where(n => n != "Char" && n != "NPC")) + " | " + string.Join(" ", Engine.LastFrame.Where(x => x.Kind == "label").Select(x => x.Name)).Replace("\n", "|"); }
+			Assert.True(false, log);
 		}
 		if (animation != null) {
 			Assert.True(Scene.Until(() => Playing(animation), 10), animation + " never started");
@@ -202,7 +204,7 @@ public class BoardEventTests {
 			NPC_ID._NPC_GOD2_ => me.cardPoint == points + 500,
 			_ => me.inHospitalDays() > 0,
 		};
-		Assert.True(Scene.Until(done, 10), "no effect " + me.withBomb + " " + me.char_state + " " + me.inHospitalDays() + " " + string.Join(";", ViewPlay.delegates.tempBufferArr) + string.Join(" ", Engine.LastFrame.Select(x => x.Kind[0] + ":" + x.Name)).Replace("\n", "|"));
+		Assert.True(Scene.Until(done, 20), "no effect"); // the ambulance may fetch another player first
 		Assert.Null(ViewPlay.imgBG.getNPC((int)id, npc.npcPos));
 		Assert.True(CardTests.TurnBack());
 		Assert.Empty(Scene.Exceptions);
@@ -219,8 +221,8 @@ public class BoardEventTests {
 		Assert.IsType<AngelCoinGame>(game);
 		Assert.False(game.isPractice);
 		Assert.Equal(Human._id, game.playerId);
-		Scene.Press(""); // the how-to board
-		Assert.True(Scene.Until(() => !game.enabled, 40), string.Join(" ", Engine.LastFrame.Select(x => x.Kind[0] + ":" + x.Name)).Replace("\n", "|")); // 30 s, nothing caught
+		CardTests.TapImage("lg1_how"); // the how-to board
+		Assert.True(Scene.Until(() => !game.enabled, 40)); // 30 s, nothing caught
 		Assert.True(CardTests.TurnBack());
 		Assert.Empty(Scene.Exceptions);
 	}

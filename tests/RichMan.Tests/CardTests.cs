@@ -50,6 +50,7 @@ public class CardTests {
 			if (Scene.Find("button", "dice_board") != null) return true;
 			if (SelectDirView.delegates() != null && Scene.Find("image", "select_arr") != null) TapImage("select_arr"); // a crossing
 			else if (Scene.Find("button", "exit") != null) Scene.Press("exit"); // declines what the tile offers (land, shop, lottery)
+			else if (Scene.Find("button", "mg_item1") != null) Scene.Press("mg_item1"); // the magic house's first item
 			return false;
 		}, seconds);
 		if (!b) Assert.True(false, "stuck: " + Human._id + " " + Human.go_state + " " + ViewPlay.delegates.happendEvent + " " + string.Join(",", ViewPlay.delegates.GetComponents<MonoBehaviour>().Where(m => m.enabled).Select(m => m.GetType().Name)) + " " + string.Join(" ", Engine.LastFrame.Select(x => x.Kind[0] + ":" + x.Name)).Replace("\n", "|") + string.Join("\n", Scene.Exceptions));

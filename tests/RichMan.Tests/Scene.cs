@@ -16,7 +16,8 @@ static class Scene {
 	}
 
 	public static void Start(MySettings.SALE_MODE mode = MySettings.SALE_MODE._SALE_NORMAL_, int seed = 1) {
-		string prefs = Path.Combine(Path.GetTempPath(), "richman-test-" + Guid.NewGuid().ToString("N") + ".txt");
+		string prefs = Path.Combine(Path.GetTempPath(), "richman-test-" + Environment.ProcessId + ".txt");
+		File.Delete(prefs);
 		Environment.SetEnvironmentVariable("RICHMAN_PREFS", prefs);
 		Environment.SetEnvironmentVariable("RICHMAN_SEED", "" + seed);
 		Constants.rand = new System.Random(seed);
