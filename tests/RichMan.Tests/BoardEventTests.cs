@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -15,8 +16,7 @@ public class BoardEventTests {
 		Constants.rand = new System.Random(seed);
 	}
 
-	static bool Playing(string view) { return ViewPlay.delegates.GetComponent(view) is Behaviour b && b.enabled; }
-
+	// The HUD's info button: the property page of the player chosen on its top row, then the lands page.
 	[Fact]
 	public void TheInfoButtonShowsThePlayersChosenPropertyAndLands() {
 		Scene.NewGame();
@@ -34,12 +34,14 @@ public class BoardEventTests {
 		Assert.NotNull(Scene.Find("label", SYSTEM_MSG.msgType(32, land.buLandId)));
 		Assert.NotNull(Scene.Find("label", Game.numberCommaFormat(land.getTotalWorth())));
 		Scene.Press("exit");
-		Assert.True(CardTests.TurnBack(2));
+		CardTests.TurnBack(2);
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	// A land tapped on the board (no event going on) shows its name, worth and fee (LandInfoView), a road tile what it is;
+	// the dice still roll.
 	[Fact]
-	public void TappingALandShowsItsOwnerWorthAndFeeUntilTheTurnGoesOn() {
+	public void TappingALandOnTheBoardShowsItsNameWorthAndFeeTillTheTurnGoesOn() {
 		Scene.NewGame();
 		BuildData land = ViewPlay.imgBG.unBuildData.Cast<BuildData>().Where(b => b.imgLand.renderer.isVisible).First();
 		land.landLost();
@@ -53,6 +55,11 @@ public class BoardEventTests {
 		Assert.Contains(SYSTEM_MSG.msgType(32, land.buLandId), text);
 		Assert.Contains(Game.numberCommaFormat(land.getTotalWorth()), text);
 		Assert.Contains(Game.numberCommaFormat(land.getLandFee()), text);
+		BackGroundView bg = ViewPlay.imgBG; // and a road tile tapped shows what the tile is
+		List<int> tile = Human.checkForNextStep(9, true).First(p => bg.map(1, p[0], p[1]) >= 61 && bg.map(2, p[0], p[1]) == 0);
+		CardTests.TapBoard("imgRoad (" + tile[0] + "," + tile[1] + ")");
+		text = UnityEngine.Object.FindObjectsOfType(typeof(exSpriteFont)).Cast<exSpriteFont>().Last().text;
+		Assert.Equal(SYSTEM_MSG.msgType(25, bg.map(1, tile[0], tile[1]) - 61 + 5), text);
 		Scene.Press("dice_board");
 		Assert.Equal(EVENT_ID._EVENT_DICE_, ViewPlay.delegates.happendEvent);
 		Assert.Empty(Scene.Exceptions);
@@ -73,8 +80,8 @@ public class BoardEventTests {
 		var places = players.Select(c => c.currPos.ToString()).ToList();
 		Assert.True(Scene.Until(() => Scene.Find("image", "news_" + (news + 1)) != null, 2));
 		if (news == 17) {
-			Assert.True(Scene.Until(() => Playing("Wind"), 5));
-			Assert.True(Scene.Until(() => !Playing("Wind"), 20));
+			Assert.True(Scene.Until(() => CardTests.Playing("Wind"), 5));
+			Assert.True(Scene.Until(() => !CardTests.Playing("Wind"), 20));
 			Assert.Equal(places.OrderBy(p => p), players.Select(c => c.currPos.ToString()).OrderBy(p => p));
 			Assert.All(players, c => Assert.NotEqual(places[players.IndexOf(c)], c.currPos.ToString()));
 		} else {
@@ -83,7 +90,7 @@ public class BoardEventTests {
 			Assert.Equal(cash.Select((c, i) => c - tax[i]), players.Select(c => (int)c.getTotalCash()));
 			Assert.Equal(jackpot + tax.Sum(), RootViewController.shareDelegate.gamedata.lottery);
 		}
-		Assert.True(CardTests.TurnBack());
+		CardTests.TurnBack();
 		Assert.Empty(Scene.Exceptions);
 	}
 
@@ -101,10 +108,10 @@ public class BoardEventTests {
 		int money = me.money;
 		NextDraw(32, destiny);
 		CardTests.Land((int)MAP_ID.MAP_ROAD_UNFORTUNATE);
-		Assert.True(Scene.Until(() => Scene.Find("image", "destiny_" + (destiny + 1)) != null, 2), string.Join(" ", Engine.LastFrame.Select(x => x.Kind[0] + ":" + x.Name)).Replace("\n", "|"));
+		Assert.True(Scene.Until(() => Scene.Find("image", "destiny_" + (destiny + 1)) != null, 2));
 		if (animation != null) {
-			Assert.True(Scene.Until(() => Playing(animation), 10), animation + " never started");
-			Assert.True(Scene.Until(() => !Playing(animation), 20), animation + " never ended");
+			Assert.True(Scene.Until(() => CardTests.Playing(animation), 10), animation + " never started");
+			Assert.True(Scene.Until(() => !CardTests.Playing(animation), 20), animation + " never ended");
 		}
 		Func<bool> done = () => destiny switch {
 			14 => me.money == money + Constants._DESTINY_VALUE_[14],
@@ -114,7 +121,7 @@ public class BoardEventTests {
 			_ => me.inHospitalDays() > 0,
 		};
 		Assert.True(Scene.Until(done, 10), "no effect");
-		Assert.True(CardTests.TurnBack());
+		CardTests.TurnBack();
 		Assert.Empty(Scene.Exceptions);
 	}
 
@@ -129,11 +136,11 @@ public class BoardEventTests {
 		CardTests.Land((int)MAP_ID.MAP_ROAD_OPPORTUNITY);
 		Assert.True(Scene.Until(() => Scene.Find("button", "mg_item10") != null, 15)); // the items open after the witch speaks
 		Scene.Press("mg_item10");
-		Assert.True(Scene.Until(() => !Playing("MagicView") && ViewPlay.delegates.tempBufferArr.Count == 0 && Human.go_state == DO_STATE_ID._DO_STAND, 30));
+		Assert.True(Scene.Until(() => !CardTests.Playing("MagicView") && ViewPlay.delegates.tempBufferArr.Count == 0 && Human.go_state == DO_STATE_ID._DO_STAND, 30));
 		Assert.Contains(players, c => c.money == 0);
 		for (int i = 0; i < players.Count; i++)
 			Assert.True(players[i].money == 0 ? players[i].bank == bank[i] + money[i] : players[i].money == money[i] && players[i].bank == bank[i]);
-		Assert.True(CardTests.TurnBack());
+		CardTests.TurnBack();
 		Assert.Empty(Scene.Exceptions);
 	}
 
@@ -158,13 +165,13 @@ public class BoardEventTests {
 		CardTests.LandAt(road);
 		Assert.True(Scene.Until(() => Scene.Find("button", "exit") != null, 5));
 		Scene.Press("exit"); // no third floor
-		Assert.True(Scene.Until(() => Playing("DevelopCenterView"), 5));
+		Assert.True(Scene.Until(() => CardTests.Playing("DevelopCenterView"), 5));
 		int card = Constants._DEVELOP_CARD_[1], held = me.allCards.Count(c => c == card);
 		Scene.Press("card_" + (card + 1));
 		Scene.Press("ok");
 		Assert.Equal(1, company.buDevelopId);
 		for (int turn = 0; turn < 8 && me.allCards.Count(c => c == card) == held; turn++) {
-			Assert.True(CardTests.TurnBack());
+			CardTests.TurnBack();
 			Scene.Press("dice_board");
 		}
 		Assert.Equal(held + 1, me.allCards.Count(c => c == card));
@@ -172,7 +179,7 @@ public class BoardEventTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
-	// The NPCs on the road work on the player who stops on them (put there as the new day puts them).
+	// The NPCs on the road work on the player who stops on them (put on a plain road ahead, as the cards put theirs).
 	[Theory]
 	[InlineData(NPC_ID._NPC_FREE_MINE_, null)]				// 812, the small god of luck: sticks for 7 days, gives a card
 	[InlineData(NPC_ID._NPC_GOD2_, null)]					// 803, a gift box: 500 card points
@@ -182,22 +189,22 @@ public class BoardEventTests {
 	public void AnNpcOnTheRoadWorksOnThePlayerWhoStopsThere(NPC_ID id, string animation) {
 		Scene.NewGame();
 		Char me = Human;
-		NPC npc = NPC.newGodNPC((int)id);
-		npc.putNPCAt(npc.npcPos);
-		ViewPlay.imgBG.npcData.Add(npc);
+		BackGroundView bg = ViewPlay.imgBG;
+		List<int> road = me.checkForNextStep(9, true).First(p => bg.map(1, p[0], p[1]) == 0 && bg.map(2, p[0], p[1]) == 0);
+		NPC npc = NPC.newNPC((int)id); // on a plain road ahead
+		npc.setAt(CGPoint.CGPointMake(road[0], road[1]));
+		bg.npcData.Add(npc);
 		int cards = me.allCards.Count, points = me.cardPoint;
 		CardTests.LandAt(npc.npcPos);
 		if (id == NPC_ID._NPC_FREE_BOMB_) {
 			Assert.True(Scene.Until(() => me.withBomb, 5));
-			Assert.True(CardTests.TurnBack());
+			CardTests.TurnBack();
 			me.imgBomb.lastRound = 0; // its 38 steps walked
 			CardTests.LandAt(me.currPos);
-			string log = ""; for (int k = 0; k < 40; k++) { Engine.Run(0.5f); log += "\n" + Time.time + " cur " + Human._id + " hosp " + me.inHospitalDays() + " buf " + ViewPlay.delegates.tempBufferArr.Count + " " + string.Join(",", ViewPlay.delegates.GetComponents<MonoBehaviour>().Where(m => m.enabled).Select(m => m.GetType().Name).Where(n => n != "Char" && n != "NPC")) + " | " + string.Join(" ", Engine.LastFrame.Where(x => x.Kind == "label").Select(x => x.Name)).Replace("\n", "|"); }
-			Assert.True(false, log);
 		}
 		if (animation != null) {
-			Assert.True(Scene.Until(() => Playing(animation), 10), animation + " never started");
-			Assert.True(Scene.Until(() => !Playing(animation), 20), animation + " never ended");
+			Assert.True(Scene.Until(() => CardTests.Playing(animation), 10), animation + " never started");
+			Assert.True(Scene.Until(() => !CardTests.Playing(animation), 20), animation + " never ended");
 		}
 		Func<bool> done = () => id switch {
 			NPC_ID._NPC_FREE_MINE_ => me.stickState() == (int)POSSESSION_ID.pGOD_LUCK_S && me.allCards.Count == cards + 1,
@@ -206,7 +213,7 @@ public class BoardEventTests {
 		};
 		Assert.True(Scene.Until(done, 20), "no effect"); // the ambulance may fetch another player first
 		Assert.Null(ViewPlay.imgBG.getNPC((int)id, npc.npcPos));
-		Assert.True(CardTests.TurnBack());
+		CardTests.TurnBack();
 		Assert.Empty(Scene.Exceptions);
 	}
 
@@ -223,7 +230,7 @@ public class BoardEventTests {
 		Assert.Equal(Human._id, game.playerId);
 		CardTests.TapImage("lg1_how"); // the how-to board
 		Assert.True(Scene.Until(() => !game.enabled, 40)); // 30 s, nothing caught
-		Assert.True(CardTests.TurnBack());
+		CardTests.TurnBack();
 		Assert.Empty(Scene.Exceptions);
 	}
 }

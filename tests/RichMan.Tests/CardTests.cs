@@ -35,26 +35,33 @@ public class CardTests {
 		Engine.Run(0.2f);
 	}
 
+	// An animation (a component on the play view) runs; the views among them end disabled.
+	internal static bool Playing(string animation) { return ViewPlay.delegates.GetComponent(animation) is Behaviour b && b.enabled; }
+
+	// What the last frame drew, for failure messages.
+	static string Shown() { return string.Join(" ", Engine.LastFrame.Select(d => d.Kind[0] + ":" + d.Name)).Replace("\n", "|"); }
+
 	// Taps the centre of the last image named `name` (the game's unnamed buttons are drawn over an image).
 	internal static void TapImage(string name) {
 		Engine.Run(0.5f); // the view slides in
 		Drawn d = Scene.Find("image", name);
-		Assert.True(d != null, "no image " + name + ": " + string.Join(" ", Engine.LastFrame.Select(x => x.Kind[0] + ":" + x.Name)).Replace("\n", "|"));
+		Assert.True(d != null, "no image " + name + ": " + Shown());
 		Engine.Tap(d.Rect.center.x, d.Rect.center.y);
 		Engine.Run(0.5f);
 	}
 
-	// Runs until the human's dice board comes again, taking the first way at crossings and declining what tiles offer.
-	internal static bool TurnBack(float seconds = 90) {
-		bool b = Scene.Until(() => {
-			if (Scene.Find("button", "dice_board") != null) return true;
+	// Runs until the human's turn comes again (its dice board up, nothing going on), taking the first way at crossings and
+	// declining what tiles offer.
+	internal static void TurnBack(float seconds = 90) {
+		bool back = Scene.Until(() => {
+			if (Scene.Find("button", "dice_board") != null && !Human.isAI && Human.go_state == DO_STATE_ID._DO_STAND
+				&& ViewPlay.delegates.happendEvent == EVENT_ID._EVENT_NON_ && !(SystemStringView.delegates()?.enabled ?? false)) return true;
 			if (SelectDirView.delegates() != null && Scene.Find("image", "select_arr") != null) TapImage("select_arr"); // a crossing
 			else if (Scene.Find("button", "exit") != null) Scene.Press("exit"); // declines what the tile offers (land, shop, lottery)
 			else if (Scene.Find("button", "mg_item1") != null) Scene.Press("mg_item1"); // the magic house's first item
 			return false;
 		}, seconds);
-		if (!b) Assert.True(false, "stuck: " + Human._id + " " + Human.go_state + " " + ViewPlay.delegates.happendEvent + " " + string.Join(",", ViewPlay.delegates.GetComponents<MonoBehaviour>().Where(m => m.enabled).Select(m => m.GetType().Name)) + " " + string.Join(" ", Engine.LastFrame.Select(x => x.Kind[0] + ":" + x.Name)).Replace("\n", "|") + string.Join("\n", Scene.Exceptions));
-		return b;
+		Assert.True(back, "the turn never came back: " + Human._id + " " + ViewPlay.delegates.happendEvent + " " + Shown());
 	}
 
 	// Another player, put beside the human on the road (as its walk would) so that the cards see it.
@@ -114,7 +121,7 @@ public class CardTests {
 		Assert.Equal(points, ch.cardPoint);
 		Assert.NotNull(Scene.Find("label", SYSTEM_MSG.msgType((int)MSG_TYPE.MSG_DIALOG, 4))); // "no room"
 		Scene.Press("exit");
-		Assert.True(TurnBack());
+		TurnBack();
 		Assert.Empty(Scene.Exceptions);
 	}
 
@@ -131,7 +138,7 @@ public class CardTests {
 		Engine.Run(0.6f);
 		Assert.Equal(4, RootViewController.shareDelegate.gamedata.steps);
 		Assert.DoesNotContain((int)CARD_ID._CARD_ASSIGN_DICE_, Human.allCards);
-		Assert.True(TurnBack());
+		TurnBack();
 		Assert.Empty(Scene.Exceptions);
 	}
 
@@ -140,7 +147,7 @@ public class CardTests {
 		Scene.NewGame();
 		Char ai = Neighbour();
 		UseCard((int)CARD_ID._CARD_STOP_, ai);
-		Assert.True(TurnBack(5)); // the human's turn goes on
+		TurnBack(5); // the human's turn goes on
 		Assert.True(ai.isUnableMove());
 		Assert.Empty(Human.allCards);
 		Assert.Empty(Scene.Exceptions);
@@ -155,7 +162,7 @@ public class CardTests {
 		UseCard((int)CARD_ID._CARD_T_ROB_CARD_, ai);
 		Assert.True(Scene.Until(() => AskSelectCardView.delegates() != null && AskSelectCardView.delegates().enabled, 5));
 		Scene.Press("card_7"); // card 6
-		Assert.True(TurnBack(10));
+		TurnBack(10);
 		Assert.Equal(new[] { 6 }, Human.allCards);
 		Assert.Equal(new[] { 5, 7 }, ai.allCards);
 		Assert.Empty(Scene.Exceptions);
@@ -166,7 +173,7 @@ public class CardTests {
 		Scene.NewGame();
 		CGPoint road = CGPoint.CGPointMake(Human.currPos.x + 1, Human.currPos.y);
 		UseCard((int)CARD_ID._CARD_BARRIER_, null, "imgRoad (" + road.ToString() + ")");
-		Assert.True(TurnBack(5));
+		TurnBack(5);
 		Assert.NotNull(ViewPlay.imgBG.getNPC((int)NPC_ID._NPC_FREE_BARRIER_, road));
 		Assert.Empty(Human.allCards);
 		Assert.Empty(Scene.Exceptions);
@@ -223,14 +230,13 @@ public class CardTests {
 			case CARD_ID._CARD_BUILDUP_: UseCard((int)card, null, "imgLand (" + own.buPos.ToString() + ")"); break;
 			case CARD_ID._CARD_DESTROY_CAR_: // the next stop on a building wrecks a floor: the walk ends on their land
 				UseCard((int)card);
-				Assert.True(TurnBack(5));
+				TurnBack(5);
 				LandAt(theirs);
 				break;
 			default: UseCard((int)card); break;
 		}
-		Func<bool> playing = () => ViewPlay.delegates.GetComponent(animation) is Behaviour b && b.enabled; // views end disabled
-		Assert.True(Scene.Until(playing, 10), animation + " never started");
-		Assert.True(Scene.Until(() => !playing(), 20), animation + " never ended");
+		Assert.True(Scene.Until(() => Playing(animation), 10), animation + " never started");
+		Assert.True(Scene.Until(() => !Playing(animation), 20), animation + " never ended");
 		Func<bool> done = () => card switch {
 			CARD_ID._CARD_LISHIAUYAU_ or CARD_ID._CARD_SUPERMAN_ => me.currPos.ToString() == road.ToString(),
 			CARD_ID._CARD_JEREMY_ => me.currPos.ToString() == theirs.ToString(),
@@ -244,7 +250,7 @@ public class CardTests {
 			_ => ai.inJailDays() > 0, // the police card
 		};
 		Assert.True(Scene.Until(done, 10), "no effect");
-		Assert.True(TurnBack());
+		TurnBack();
 		Assert.DoesNotContain((int)card, me.allCards);
 		Assert.Empty(Scene.Exceptions);
 	}
