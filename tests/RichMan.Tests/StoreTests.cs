@@ -95,6 +95,49 @@ public class StoreTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	// SelectView in a channel that sells China and Jeremy Lin (12), on a fresh install: each lock opens the store on the page
+	// its caller asks for (create(10000 + 12), create(0) = the 5-map pack), and what is refused leaves the item locked
+	[Fact]
+	public void SelectViewsLockedCharacterAndMapOpenTheirPagesAndStayLockedWhenRefused() {
+		Scene.Start(MySettings.SALE_MODE._APPSTORE_);
+		Scene.Press("menu_btn_play");
+		Scene.Press("menu_play");
+		Engine.Run(1.5f);
+		Scene.Press("menu_next");		// Taiwan is open
+		Engine.Run(1.5f);
+		for (int i = 0; i < 8 && Scene.Find("button", "options1_player13_1") == null; i++) {	// the characters for sale come last
+			Drawn next = Scene.Find("image", "options_w3_arr");
+			Engine.Tap(next.Rect.center.x, next.Rect.center.y);
+			Engine.Run(0.5f);
+		}
+		Scene.Press("options1_player13_1");
+		Assert.NotNull(Scene.Find("image", "store_player"));
+		Scene.Press("shop_arr2");
+		Assert.Equal("$4.99", Price());	// the page before his is the last ingot pack: his is the first character for sale
+		Scene.Press("shop_arr");
+		Scene.Press("store_buy");		// no ingots
+		Assert.NotNull(Scene.Find("label", TooDear));
+		Assert.Contains(12, RootViewController.shareDelegate.gamedata.getDisableChars());
+		Drawn ok = Scene.Find("image", "ok");
+		Engine.Tap(ok.Rect.center.x, ok.Rect.center.y);
+		Engine.Run(0.5f);
+		Scene.Press("exit");
+		Scene.Press("menu_back");
+		Engine.Tap(885, 163);			// China
+		Engine.Run(1);
+		Scene.Press("options_lock");
+		Assert.Equal("$3.99", Price());
+		Scene.Press("store_buy");		// the billing is never ready: its message, nothing bought
+		Assert.NotNull(Scene.Find("label", "No network connection. Please try again later."));
+		ok = Scene.Find("image", "ok");
+		Engine.Tap(ok.Rect.center.x, ok.Rect.center.y);
+		Engine.Run(0.5f);
+		Scene.Press("exit");
+		Assert.NotNull(Scene.Find("button", "options_lock"));
+		Assert.Null(Scene.Find("button", "menu_next"));
+		Assert.Empty(Scene.Exceptions);
+	}
+
 	[Fact]
 	public void TheCardStoreTakesAnOwnedCardThenIngotsUpToTheCardLimit() {
 		Scene.NewGame();

@@ -157,6 +157,7 @@ public class GameData : Constants
 		
 		if(EncryptedPlayerPrefs.GetInt("ownedToken", -1) == -1)  {
 			EncryptedPlayerPrefs.SetInt("ownedToken", 0);
+			zeroData("ownedChar");	// a fresh install owns none of the characters for sale (loadOwnedChars defaults an unset one to owned)
         }	
 
 		// init value 

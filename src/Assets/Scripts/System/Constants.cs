@@ -126,14 +126,17 @@ public class Constants
 	public static int[][] _AI_SALE_CARD_ATTRIBUTE_LIST_ = perChar(new int[] { 2, 0, 1 });		// attributes thrown first
 
 	// --- what the channel sells (MyAppStore): the default channel's lists, which the carrier lists copy ---
-	// the maps whose data ships (textmap/map_taiwan, map_china and their text tables): both open, none sold
+	// the maps whose data ships (textmap/map_taiwan, map_china and their text tables): both open, none sold; the channels whose
+	// SelectView sells maps by ticket (_APPSTORE_, _GOOGLE_PLAY_) sell China and two characters; MyAppStore's `default` reads
+	// these lists in every channel, the plain one too, so they follow the channel
+	static bool sells() { return MySettings.APP_SALE_MODE == SALE_MODE._APPSTORE_ || MySettings.APP_SALE_MODE == SALE_MODE._GOOGLE_PLAY_; }
 	public static int[] _MAP_OPEN_ = { (int)LEVEL_ID._LEVEL_TAIWAN_, (int)LEVEL_ID._LEVEL_CHINA_ };
-	public static int[] _MAP_FOR_SALE_ = new int[0];
+	public static int[] _MAP_FOR_SALE_ { get { return sells() ? new int[] { (int)LEVEL_ID._LEVEL_CHINA_ } : new int[0]; } }
 	public static int[] _MAP_OPEN_WO_STORE_ = _MAP_OPEN_, _MAP_OPEN_CM_STORE_ = _MAP_OPEN_, _MAP_OPEN_CMJP_STORE_ = _MAP_OPEN_,
 		_MAP_OPEN_CCMG_STORE_ = _MAP_OPEN_, _MAP_OPEN_CT_STORE_ = _MAP_OPEN_, _MAP_OPEN_SWD_CM360_STORE_ = _MAP_OPEN_,
 		_MAP_OPEN_SWD_CM_STORE_ = _MAP_OPEN_;
-	public static int[] _MAP_FOR_SALE_CM_STORE_ = _MAP_FOR_SALE_, _MAP_FOR_SALE_CT_STORE_ = _MAP_FOR_SALE_,
-		_MAP_FOR_SALE_SWD_CM360_STORE_ = _MAP_FOR_SALE_, _MAP_FOR_SALE_SWD_CM_STORE_ = _MAP_FOR_SALE_;
+	public static int[] _MAP_FOR_SALE_CM_STORE_ = new int[0], _MAP_FOR_SALE_CT_STORE_ = _MAP_FOR_SALE_CM_STORE_,
+		_MAP_FOR_SALE_SWD_CM360_STORE_ = _MAP_FOR_SALE_CM_STORE_, _MAP_FOR_SALE_SWD_CM_STORE_ = _MAP_FOR_SALE_CM_STORE_;
 	public static int[] _MAP_FOR_GIFT_ = _MAP_OPEN_;
 	public static int[][] _MAP_OPEN_CHAR_ = { new int[0] };
 	public static string[] mapStr = { "taiwan", "china", "mini", "america", "star", "hongkong", "japan", "netherlands", "sydney",
@@ -144,8 +147,11 @@ public class Constants
 	public static int[] _OPEN_CHAR_WO_ = _OPEN_CHAR_, _OPEN_CHAR_CM_ = _OPEN_CHAR_, _OPEN_CHAR_CMJP_ = _OPEN_CHAR_,
 		_OPEN_CHAR_CCMG_ = _OPEN_CHAR_, _OPEN_CHAR_CT_ = _OPEN_CHAR_, _OPEN_CHAR_CM360_ = _OPEN_CHAR_, _OPEN_CHAR_SWD_CM_ = _OPEN_CHAR_;
 	public static int[] _CHAR_FOR_OPEN_HIDE_ = { (int)CHAR_ID._CHAR_EGRU_, (int)CHAR_ID._CHAR_WEDNESDAY_ };
-	public static int[] _CHAR_FOR_SALE_ = new int[0], _CHAR_FOR_SALE_CM_ = new int[0], _CHAR_FOR_SALE_SWD_CM_ = new int[0];
-	public static int[] _CHAR_FOR_TOKEN_SALE_ = new int[0], _CHAR_FOR_COIN_SALE_ = new int[0], _CHARVEHICLE_FOR_TOKEN_SALE_ = new int[0];
+	// sold for ingots at _CHAR_PRICE_ (MyAppStore.getCharsForTokenSale keeps those of _CHAR_FOR_SALE_)
+	public static int[] _CHAR_FOR_TOKEN_SALE_ = { (int)CHAR_ID._CHAR_JEREMYLIN_, (int)CHAR_ID._CHAR_ANU_ };
+	public static int[] _CHAR_FOR_SALE_ { get { return sells() ? _CHAR_FOR_TOKEN_SALE_ : new int[0]; } }
+	public static int[] _CHAR_FOR_SALE_CM_ = new int[0], _CHAR_FOR_SALE_SWD_CM_ = new int[0];
+	public static int[] _CHAR_FOR_COIN_SALE_ = new int[0], _CHARVEHICLE_FOR_TOKEN_SALE_ = new int[0];
 	// cards sold for ingots
 	public static int[] _CCARD_FOR_SALE_ = { (int)CARD_ID._CARD_FREE_, (int)CARD_ID._CARD_ASSIGN_DICE_, (int)CARD_ID._CARD_BUILDUP_,
 		(int)CARD_ID._CARD_ANGLE_, (int)CARD_ID._CARD_REVENGE_, (int)CARD_ID._CARD_IMPUTE_, (int)CARD_ID._CARD_GUILTY_FREE_, (int)CARD_ID._CARD_NUCLEAR_ };
