@@ -156,14 +156,17 @@ public class JoinTests {
 		Assert.Equal(mark.Rect.position, Scene.Find("image", "player" + (human + 1) + "_1").Rect.position);
 		Assert.Empty(Scene.Exceptions);
 	}
+
 	// In a login channel with no one logged in, the collection event tells to log in first (SystemMsgView's create with
 	// images and no callbacks, CollectionActListView).
 	[Fact]
 	public void TheCollectionEventAsksALoggedOutPlayerToLogIn() {
+		LoadingView.loadedAssets = false;	// as a new process has it
 		Scene.Start(MySettings.SALE_MODE.MYT);
-		Assert.True(Scene.Until(() => Scene.Find("button", "board_btn_2") != null, 10));
-		Scene.Press("board_btn_2");
-		Assert.True(Scene.Until(() => Scene.Find("button", "menu_btn_event") != null, 10));
+		Assert.True(Scene.Until(() => {
+			if (Scene.Find("button", "board_btn_2") != null) Scene.Press("board_btn_2");	// no shortcut
+			return Scene.Find("button", "menu_btn_event") != null;
+		}, 10));
 		Scene.Press("menu_btn_event");
 		Assert.NotNull(Scene.Find("label", REQUEST_API.getString("please_loginfb")));
 		Assert.Empty(Scene.Exceptions);
