@@ -100,6 +100,11 @@ public class StoreView : BasicView
 			foreach (int id in MyAppStore.getMapsForSale()) items.Add("M-" + id);
 			items.AddRange(MyAppStore.getCharsForSuitSale());
 			break;
+		case SALE_MODE.BASIC:
+		case SALE_MODE.MYT:
+		case SALE_MODE.TASTY_BEE:
+			items.AddRange(MyAppStore.getCharsForSuitSale());	// the login channels: the suits the server sells
+			break;
 		}
 		return items;
 	}
@@ -180,6 +185,7 @@ public class StoreView : BasicView
 		if (MySettings.IS_LOGIN())
 		{
 			Globals.delegates().shopby(payby, item);
+			Globals.uploadBeforShopping("suit");	// kept once the server has it
 			return;
 		}
 		EncryptedPlayerPrefs.SetInt(payby == "R" ? "ownedCoin" : "ownedToken", owned - price);

@@ -7,7 +7,8 @@
 // issues a new sid (the older one then reads as stale to checkSID).
 //
 // Seed data, the same for every account:
-//   bundles  basicmap, ui, uimenu, map_basic, map_normal, suit_normal: blank placeholders (the text "placeholder <name>"),
+//   bundles  basicmap, ui, uimenu, map_basic, map_normal, suit_normal and suit_<suit>, ui_<suit> for xms_, ny_, pirate_,
+//            swim_: blank placeholders (the text "placeholder <name>"),
 //            each one's version the CRC-32 of its bytes in hex
 //   gifts    G1 "Welcome gift" 10 ingots, G2 "Coin gift" 100 coins: each account may claim each once
 //   notices  one board notice, "Server news", a page of this server; one activity, A1 "Daily login gift" (no page)
@@ -16,7 +17,8 @@
 //   event    EVENT-1, Type "collect": an NPC-807 pick adds 10 goods; GIFT-7/8/9 need 10/30/50 goods and give 5/10/20
 //            ingots, the smallest unclaimed one that the goods reach going first; NPC 807 comes on days 1, 8, 15 and 22
 //            of every map, one at a time
-//   shop     consumer cards C-0..C-47 at 10 ingots (the same on sale); no suits
+//   shop     consumer cards C-0..C-47 at 10 ingots (the same on sale); one suit, SC-B-0 (John Joe's Christmas suit) at 30
+//            ingots (the same on sale)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +27,8 @@ using System.Text;
 using System.Threading.Tasks;
 
 public sealed class GameServer : IDisposable {
-	static readonly string[] Bundles = { "basicmap", "ui", "uimenu", "map_basic", "map_normal", "suit_normal" };
+	static readonly string[] Bundles = { "basicmap", "ui", "uimenu", "map_basic", "map_normal", "suit_normal",
+		"suit_xms_", "ui_xms_", "suit_ny_", "ui_ny_", "suit_pirate_", "ui_pirate_", "suit_swim_", "ui_swim_" };
 	static readonly string[] Daily = { "Rx100", "C-0", "TL-DO", "Rx200", "C-1", "TL-DE", "M-0" };
 	static readonly int[] GoodsNeeded = { 10, 30, 50 }, GoodsIngots = { 5, 10, 20 };	// GIFT-7, 8, 9
 
@@ -220,7 +223,8 @@ public sealed class GameServer : IDisposable {
 		case "getStoreList": {
 			Hashtable shop = new Hashtable();
 			for (int i = 0; i < 48; i++) shop["C-" + i] = Table("Token", 10, "TokenD", 10);
-			return Table("List", shop, "Suits", new ArrayList());
+			shop["SC-B-0"] = Table("Token", 30, "TokenD", 30);
+			return Table("List", shop, "Suits", new ArrayList { "SC-B-0" });
 		}
 		case "buyItem":
 		case "consumeItem":

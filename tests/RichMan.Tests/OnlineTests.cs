@@ -25,6 +25,7 @@ public class OnlineTests : IDisposable {
 		LoadingView.loadedAssets = false;
 		BasicView.assetbundles.Clear();
 		Globals.versions_table = Globals.shoplist = null;
+		Globals.suitlist = null;
 		LoginData.SIDUpDownloadable = false;
 		LoginData.mysid = "";
 		Activity.gameActivityList = new Hashtable();
@@ -211,6 +212,44 @@ public class OnlineTests : IDisposable {
 		ViewPlay.delegates.tempBufferArr.Add(MiniJsonExtensions.toJson(Game.hashWithObjects(human._id, "toCharId", "jail=3", "event_id", "destiny", "event")));
 		ViewPlay.delegates.goOnBufferEvent();
 		Assert.Equal(3, human.stateCount[(int)STATE.JAIL]);
+		Assert.Empty(Scene.Exceptions);
+	}
+
+	// The server sells John Joe's Christmas suit (SC-B-0, 30 ingots): SelectView's suit button opens its page, the server
+	// keeps the purchase, and the suit then cycles on the character. (The ingots are set here: a purchase for them is the job.)
+	[Fact]
+	public void TheServersSuitIsBoughtForIngotsFromSelectViewAndThenCycles() {
+		LogIn();
+		Scene.Press("menu_btn_play");
+		Scene.Press("menu_play");
+		Engine.Run(1.5f);
+		Scene.Press("menu_next");
+		Engine.Run(1.5f);
+		Assert.Null(Scene.Find("image", "options_replace"));	// John Joe has one suit yet
+		Scene.Press("options1_buyxmax");
+		EncryptedPlayerPrefs.SetInt("ownedToken", 29);
+		GameData.loadOwnedToken();
+		Scene.Press("store_buy");
+		Assert.True(Said(SYSTEM_MSG.msgType(5, 3)));
+		Drawn ok = Scene.Find("image", "ok");
+		Engine.Tap(ok.Rect.center.x, ok.Rect.center.y);
+		Engine.Run(0.5f);
+		EncryptedPlayerPrefs.SetInt("ownedToken", 30);
+		GameData.loadOwnedToken();
+		Scene.Press("store_buy");
+		Assert.True(Scene.Until(() => Owned("ownedSuitB-0") == 1, 5));
+		Assert.Equal(0, GameData.ownedToken);
+		Assert.Null(Scene.Find("button", "store_buy"));
+		Scene.Press("exit");
+		Scene.Press("menu_back");
+		Engine.Run(1.5f);
+		Scene.Press("menu_next");
+		Engine.Run(1.5f);
+		Drawn swap = Scene.Find("image", "options_replace");
+		Engine.Tap(swap.Rect.center.x, swap.Rect.center.y);
+		Engine.Run(0.5f);
+		Assert.Equal((int)SUIT_ID._SUIT_XMS_, GameData.char_suit_id(0));
+		Assert.NotNull(Scene.Find("button", "options_w2_btn2_2_xmas"));
 		Assert.Empty(Scene.Exceptions);
 	}
 

@@ -454,11 +454,18 @@ public class Globals : MonoBehaviour
 				used.AddRange(bought);
 				foreach (string u in used)
 				{
+					if (u.StartsWith("SC-"))	// a suit from the store
+					{
+						EncryptedPlayerPrefs.SetInt("ownedSuit" + MyAppStore.getItemID(u), 1);
+						continue;
+					}
 					int card = int.Parse(u.Substring(2));
 					EncryptedPlayerPrefs.SetInt("ownedCard" + card, GameData.ownedCards[card]);
 					ConsumeCardStoreView.removeToTempBag(card);
 				}
 				GameData.loadOwnedToken();
+				GameData.loadOwnedSuits();
+				GameData.loadWearSuits();
 			}
 			used.Clear();
 			bought.Clear();

@@ -281,6 +281,7 @@ public class MyAppStore : MonoBehaviour {
 
 	public static int[] getSuitForPlay () {
 		switch (MySettings.APP_SALE_MODE) {
+		case SALE_MODE.BASIC: case SALE_MODE.MYT: case SALE_MODE.TASTY_BEE:	// the login channels: the server sells suits (hasSaleSuit)
 		case SALE_MODE.ANYWAY_PLAY:
 			return new int[] { 0, 1, 2, 3, 4 };
 		default:
