@@ -27,17 +27,7 @@ public class SWD_CM360Store
 			ConsumeCardStoreView.addToBag(cards[card]);
 			return;
 		}
-		EncryptedPlayerPrefs.SetInt("SWD360Item" + (int)itemid, 1);
-		foreach (int c in getCharSets(itemid))
-		{
-			EncryptedPlayerPrefs.SetInt("ownedChar" + c, 1);
-		}
-		GameData.loadOwnedChars();
-		SelectView.updateDisableChars();
-		foreach (int m in getMapSets(itemid))
-		{
-			MyAppStore.openMap(m);
-		}
+		MyAppStore.grantItem("SWD360Item" + (int)itemid, getCharSets(itemid), getMapSets(itemid));
 	}
 
 	public static int[] getMapSets(SWD_CM360_ITEM_INDEX itemid)

@@ -11,17 +11,7 @@ public class SWD_CMDuokuStore
 
 	public static void purchaseItem(SWD_CMDK_ITEM_INDEX itemid)
 	{
-		EncryptedPlayerPrefs.SetInt("SWDDKItem" + (int)itemid, 1);
-		foreach (int c in getCharSets(itemid))
-		{
-			EncryptedPlayerPrefs.SetInt("ownedChar" + c, 1);
-		}
-		GameData.loadOwnedChars();
-		SelectView.updateDisableChars();
-		foreach (int m in getMapSets(itemid))
-		{
-			MyAppStore.openMap(m);
-		}
+		MyAppStore.grantItem("SWDDKItem" + (int)itemid, getCharSets(itemid), getMapSets(itemid));
 	}
 
 	public static int[] getMapSets(SWD_CMDK_ITEM_INDEX itemid)

@@ -528,6 +528,19 @@ public class MyAppStore : MonoBehaviour {
 		enableMap[mapid] = true;
 	}
 
+	// a carrier purchase (the SWD and Quaralix store adapters): the item's key, its characters, its maps
+	public static void grantItem (string key, int[] charids, int[] mapids) {
+		EncryptedPlayerPrefs.SetInt(key, 1);
+		foreach (int c in charids) {
+			EncryptedPlayerPrefs.SetInt("ownedChar" + c, 1);
+		}
+		GameData.loadOwnedChars();
+		SelectView.updateDisableChars();
+		foreach (int m in mapids) {
+			openMap(m);
+		}
+	}
+
 	public static void lockMap (int mapid) {
 		enableMap[mapid] = false;
 	}

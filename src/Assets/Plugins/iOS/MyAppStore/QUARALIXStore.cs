@@ -8,17 +8,7 @@ public class QUARALIXStore
 
 	public static void purchaseItem(QUARALIX_ITEM_INDEX itemid)
 	{
-		EncryptedPlayerPrefs.SetInt("QUARALIXItem" + (int)itemid, 1);
-		foreach (int c in getCharSets(itemid))
-		{
-			EncryptedPlayerPrefs.SetInt("ownedChar" + c, 1);
-		}
-		GameData.loadOwnedChars();
-		SelectView.updateDisableChars();
-		foreach (int m in getMapSets(itemid))
-		{
-			MyAppStore.openMap(m);
-		}
+		MyAppStore.grantItem("QUARALIXItem" + (int)itemid, getCharSets(itemid), getMapSets(itemid));
 	}
 
 	public static int[] getMapSets(QUARALIX_ITEM_INDEX itemid)
