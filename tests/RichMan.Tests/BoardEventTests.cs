@@ -125,6 +125,25 @@ public class BoardEventTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	// A god with the player frees (a big rich god) or doubles (a big poor god) the fate drawn, a payment or a trip, and the
+	// turn goes on (issue 19: a doubled trip or accident hung on the devil's line).
+	[Theory]
+	[InlineData(POSSESSION_ID.pGOD_RICH_L, 5, 0)]
+	[InlineData(POSSESSION_ID.pGOD_POOR_L, 5, 2)]
+	[InlineData(POSSESSION_ID.pGOD_POOR_L, 4, 2)]
+	public void AGodFreesOrDoublesTheDestinyAndTheTurnGoesOn(POSSESSION_ID god, int destiny, int times) {
+		Scene.NewGame();
+		Char me = Human;
+		int money = me.money, value = times * Constants._DESTINY_VALUE_[destiny];
+		me.stateCount[(int)god] = 5;
+		NextDraw(32, destiny);
+		CardTests.Land((int)MAP_ID.MAP_ROAD_UNFORTUNATE);
+		Assert.True(Scene.Until(() => ViewPlay.delegates.getCurrChar() != me, 30), "the turn never went on");
+		Assert.Equal(destiny == 4 ? value : 0, me.inTravel());
+		Assert.Equal(money + (destiny == 5 ? value * RootViewController.shareDelegate.gamedata.govPriceIndex : 0), me.money);
+		Assert.Empty(Scene.Exceptions);
+	}
+
 	// The magic house: the witch picks a condition, the player picks one of ten items, and the item works on the players who
 	// meet the condition: the piggy bank (item 10) puts all their cash in the bank.
 	[Fact]

@@ -1825,6 +1825,7 @@ public class ViewPlay : ViewBase
                             case (int)CARD_ID._CARD_PAYFEE_:
                             case (int)CARD_ID._CARD_RELEASE_:
                             case (int)CARD_ID._CARD_STICK_:
+                            case 4: case 22:// the destinies DestinyView buffers: 17 and 19 meet PAYFEE and FRIEND, these met none
                                 payMoney = 0;
                                 goOnBufferEvent();
                                 return;
