@@ -89,7 +89,8 @@ public class GameEndTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
-	// 2 players: one owes the government more than its cash (as a tax would) and goes bankrupt at its turn.
+	// 2 players: one owes the government more than its cash (as a tax would) and goes bankrupt at its turn. The human
+	// left wins; with no human left, the game ends (BankruptView) straight back at the menu, with no results.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -97,7 +98,14 @@ public class GameEndTests {
 		NewGame(0, 1, 3, 3);
 		Char loser = humanBankrupt ? Human : AI, other = humanBankrupt ? AI : Human;
 		loser.pay((int)loser.getTotalCash() + 1000, -2);
-		Assert.Equal(other, PlayToTheEnd(120));
+		if (!humanBankrupt) {
+			Assert.Equal(other, PlayToTheEnd(120));
+		} else {
+			Scene.Press("dice_board");
+			Assert.True(Scene.Until(() => RootViewController.shareDelegate.nowState == STATE_ID.MENU, 120), "the game never ended");
+			Assert.Equal(-1, Data.contiGameId);
+			Assert.Null(GameOverView.delegates());
+		}
 		Assert.Equal(CHAR_STATE_ID.DIED, loser.char_state);
 	}
 

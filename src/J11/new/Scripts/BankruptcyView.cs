@@ -139,7 +139,9 @@ public class BankruptView : BasicView
 			}
 		} else {
 			//存活的只有機器人，遊戲結束
-			ViewPlay.delegates.startVictoryEvent ();	// the results (GameOverView), then the menu
+			RootViewController.shareDelegate.gamedata.contiGameId = -1;
+			RootViewController.shareDelegate.playBgSound ();
+			RootViewController.shareDelegate.setState (STATE_ID.MENU);
 		}
 	}
 }
