@@ -114,11 +114,12 @@ public class GameEndTests {
 	[Fact]
 	public void WinningTheLastMapShowsTheWinnersEndingThenTheMenu() {
 		NewGame(1, 2, 0, 1, 3, 3);
-		Data.completeLevel[(int)Constants.LEVEL_ID._LEVEL_TAIWAN_] = true;
+		EncryptedPlayerPrefs.SetString("completeLevel", "True");	// saved by an earlier run (issue 19: read back before written)
 		Char winner = Human;
 		AI.pay(100000, winner._id);
 		Assert.Equal(winner, PlayToTheEnd(60));
 		Assert.DoesNotContain(0, Data.playTurnIds);	// character 0's texts are not loaded
+		Assert.StartsWith("True,True,False,", EncryptedPlayerPrefs.GetString("completeLevel", ""));
 		Assert.True(CharInfoView.delegates().enabled);
 		Engine.Run(1);
 		Assert.NotNull(Scene.Find("image", "end_player" + (winner._id + 1)));

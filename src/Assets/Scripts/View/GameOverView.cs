@@ -43,6 +43,7 @@ public class GameOverView : BasicView
 		humanWon = !ViewPlay.delegates.getIdChar (rank [0] [0]).isRealAI ();
 		reward = 0;
 		if (humanWon) {
+			gamedata.loadCompleteLevel (string.Empty);	// the maps won before, kept across restarts
 			gamedata.setLevelComplete ();
 		}
 		if (gamedata.isRewardableGameID (gamedata.uniqueGameId)) {
