@@ -155,6 +155,16 @@ public class OnlineTests : IDisposable {
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	[Fact]
+	public void TheMenusDailyButtonAsksTheServerAndGivesDayOne() {
+		LogIn();
+		int coins = Owned("ownedCoin");
+		Scene.Press("menu_btn_daily");
+		Assert.True(Shown("button", "loginPrize_btn1"));
+		Assert.Equal(coins + 100, Owned("ownedCoin"));
+		Assert.Empty(Scene.Exceptions);
+	}
+
 	// NPC 807 met as the walk meets it (NPC.work); then the menu's event screen.
 	[Fact]
 	public void TheCollectionEventCountsNpc807AndGivesItsGiftOnce() {

@@ -73,7 +73,7 @@ public class MenuView : BasicView {
 		}
 		if (Button(x - 110, 10, "menu_btn_daily", TextAnchor.UpperRight, GiftView.isGiftAvailable())) {
 			playSound("Effect 00002");
-			GiftView.create(string.Empty);
+			Globals.delegates().check_Daily_Gift("press");
 		}
 		if (Button(x - 220, 10, "menu_btn_gift", TextAnchor.UpperRight)) {
 			playSound("Effect 00002");
