@@ -29,6 +29,7 @@ public class OnlineTests : IDisposable {
 		LoginData.SIDUpDownloadable = false;
 		LoginData.mysid = "";
 		Activity.gameActivityList = new Hashtable();
+		Activity.collect_valid = 0;
 	}
 
 	static bool Shown(string kind, string name) { return Scene.Find(kind, name) != null; }
@@ -162,6 +163,17 @@ public class OnlineTests : IDisposable {
 		Scene.Press("menu_btn_daily");
 		Assert.True(Shown("button", "loginPrize_btn1"));
 		Assert.Equal(coins + 100, Owned("ownedCoin"));
+		Assert.Empty(Scene.Exceptions);
+	}
+
+	// A new game asks whether the event runs; on a generate day (the 8th) the new day's check puts NPC 807 on the board.
+	[Fact]
+	public void ANewGameAsksForTheCollectionEventAndNpc807ComesOnItsDay() {
+		LogIn();
+		NewGame();
+		RootViewController.shareDelegate.gamedata.roundCount = 8;
+		ViewPlay.delegates.checkGameActivityNPC();
+		Assert.Single(ViewPlay.imgBG.getNPCs((int)Constants.NPCID.NPC_ID_COLLECT));
 		Assert.Empty(Scene.Exceptions);
 	}
 

@@ -364,11 +364,11 @@ public class Globals : MonoBehaviour
 	{
 		if (!isNew)
 		{
-			goOnPlay();
+			updateCollectionMonthAvailable(false);	// whether the collection event runs, as a loaded game asks
 			return;
 		}
 		// a map ticket was used
-		call(r => goOnPlay(), REQUEST_API.RECORD_UPLOAD, "type", UPLOAD_DATA_INDEX.TYPE_TICKETS, "data", MiniJSON.jsonEncode(new ArrayList(GameData.ownedMaps)));
+		call(r => updateCollectionMonthAvailable(false), REQUEST_API.RECORD_UPLOAD, "type", UPLOAD_DATA_INDEX.TYPE_TICKETS, "data", MiniJSON.jsonEncode(new ArrayList(GameData.ownedMaps)));
 	}
 
 	public static void updateCollectionMonthAvailable(bool available)
