@@ -276,6 +276,11 @@ public class StoreView : BasicView
 			playSound("Effect 00003");
 			index++;
 		}
+		if (MySettings.IS_LOGIN() && Button(20, 560, "store_free", TextAnchor.MiddleLeft))
+		{
+			playSound("Effect 00002");
+			RootViewController.shareDelegate.wakeupMetaps();	// the offer wall: its own checks ask a logged-out player to log in
+		}
 		if (Button(screenWidth, 0, "exit", TextAnchor.UpperRight))
 		{
 			OnPressKeyBack();

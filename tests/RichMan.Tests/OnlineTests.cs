@@ -275,6 +275,28 @@ public class OnlineTests : IDisposable {
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	// The store's offer wall: the stand-in for a logged-in player; after a login that failed (the server stopped), its check.
+	[Fact]
+	public void TheStoresOfferWallAsksALoggedOutPlayerToLogIn() {
+		LogIn();
+		Scene.Press("menu_btn_play");
+		Scene.Press("menu_store");
+		Scene.Press("store_free");
+		Assert.False(Said(REQUEST_API.getString("please_login")));
+		Scene.Press("exit");
+		Scene.Press("menu_back");
+		server.Stop();
+		Scene.Press("menu_btn_record");
+		Scene.Press("options_w1_btn1");
+		Assert.True(Scene.Until(() => Said(NoNetwork), 2));
+		Engine.Tap(Scene.Find("image", "ok").Rect.center.x, Scene.Find("image", "ok").Rect.center.y);
+		Scene.Press("menu_btn_play");
+		Scene.Press("menu_store");
+		Scene.Press("store_free");
+		Assert.True(Said(REQUEST_API.getString("please_login")));
+		Assert.Empty(Scene.Exceptions);
+	}
+
 	// The odd dice tool asks Globals in every channel: the plain one too.
 	[Fact]
 	public void AnOwnedDiceToolWorksInThePlainChannel() {

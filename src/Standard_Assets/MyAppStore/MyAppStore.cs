@@ -472,7 +472,7 @@ public class MyAppStore : MonoBehaviour {
 					return "0";
 				}
 			}
-			int itemid = int.Parse(items[1]);
+			int itemid = int.Parse(items[items.Length - 1]);	// "SC-<suit>-<charId>": the character
 			if (itemname == "SC") {
 				return "" + Constants._CHAR_PRICE_[itemid];
 			} else if (itemname == "UC") {
