@@ -10,7 +10,8 @@
 //   bundles  basicmap, ui, uimenu, map_basic, map_normal, suit_normal and suit_<suit>, ui_<suit> for xms_, ny_, pirate_,
 //            swim_: blank placeholders (the text "placeholder <name>"),
 //            each one's version the CRC-32 of its bytes in hex
-//   gifts    G1 "Welcome gift" 10 ingots, G2 "Coin gift" 100 coins: each account may claim each once
+//   gifts    G3 "Dice tool" one odd dice tool (TL-DO), G1 "Welcome gift" 10 ingots, G2 "Coin gift" 100 coins, in that order:
+//            each account may claim each once
 //   notices  one board notice, "Server news", a page of this server; one activity, A1 "Daily login gift" (no page)
 //   daily    a 7-day board day0..day6 = Rx100, C-0, TL-DO, Rx200, C-1, TL-DE, M-0 (R coins, C card, TL dice tool, M map
 //            ticket, xN a count); the first claim of a day gives the next day's item, a missed day starts the board again
@@ -184,13 +185,14 @@ public sealed class GameServer : IDisposable {
 			return a.game;
 		case "getGiftList":
 			return Table("List", new ArrayList {
+				Table("GiftID", "G3", "Name", "Dice tool", "Msg", "1 odd dice tool", "Get", a.gifts.Contains("G3") ? "YES" : "NO"),
 				Table("GiftID", "G1", "Name", "Welcome gift", "Msg", "10 ingots", "Get", a.gifts.Contains("G1") ? "YES" : "NO"),
 				Table("GiftID", "G2", "Name", "Coin gift", "Msg", "100 coins", "Get", a.gifts.Contains("G2") ? "YES" : "NO") });
 		case "getGift": {
 			string id = f["GiftID"];
-			if (id != "G1" && id != "G2") return null;
+			if (id != "G1" && id != "G2" && id != "G3") return null;
 			if (!a.gifts.Add(id)) return Table("Get", "YES");	// taken before: nothing more
-			return id == "G1" ? Table("token", 10) : Table("coin", 100);
+			return id == "G1" ? Table("token", 10) : id == "G2" ? Table("coin", 100) : Table("Items", "TL-DO");
 		}
 		case "getBoardNotice":
 			return Table("List", new ArrayList { Table("Name", "Server news", "Site", Url + "news") });

@@ -123,7 +123,7 @@ public class OnlineTests : IDisposable {
 		Assert.Equal(coins + 100, Owned("ownedCoin"));
 		Scene.Press("achievements_x");
 		Scene.Press("menu_btn_gift");
-		Assert.Single(Engine.LastFrame.FindAll(d => d.Name == "btnok_p"));
+		Assert.Equal(2, Engine.LastFrame.FindAll(d => d.Name == "btnok_p").Count);	// the dice tool and the welcome gift
 		Globals.delegates().requestGetGift(new Hashtable { { "GiftID", "G2" } });
 		Engine.Run(0.5f);
 		Assert.Equal(coins + 100, Owned("ownedCoin"));
@@ -294,6 +294,23 @@ public class OnlineTests : IDisposable {
 		Scene.Press("menu_store");
 		Scene.Press("store_free");
 		Assert.True(Said(REQUEST_API.getString("please_login")));
+		Assert.Empty(Scene.Exceptions);
+	}
+
+	// The mailbox's dice tool (listed first), used on the HUD: the die comes up odd.
+	[Fact]
+	public void TheMailboxsDiceToolIsUsedOnTheHud() {
+		LogIn();
+		Scene.Press("menu_btn_gift");
+		Drawn dice = Engine.LastFrame.Find(d => d.Kind == "button" && d.Name == "btnok_p");
+		Engine.Tap(dice.Rect.center.x, dice.Rect.center.y);
+		Assert.True(Scene.Until(() => Owned("ownedTool-DO") == 1, 2));
+		Scene.Press("achievements_x");
+		NewGame();
+		Scene.Press("dice_odd_1");
+		Assert.True(Scene.Until(() => RootViewController.shareDelegate.gamedata.steps > 0, 3));
+		Assert.Equal(1, RootViewController.shareDelegate.gamedata.steps % 2);
+		Assert.Equal(0, Owned("ownedTool-DO"));
 		Assert.Empty(Scene.Exceptions);
 	}
 
