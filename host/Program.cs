@@ -2,7 +2,8 @@
 // one a line, answering each with "ok" or an error line:
 //   wait S        run S seconds of simulated time (30 frames a second)
 //   tap X Y       press and release at X, Y on the 960 x 640 screen (top-left origin), over two frames
-//   press NAME    tap the centre of the button drawn in the last frame whose image name (or text) is NAME
+//   press NAME    tap the centre of the button drawn in the last frame whose image name (or text) is NAME; that button
+//                 answers even under another one
 //   screen        print what the last frame drew, one line each: button|image|label NAME-or-TEXT x y w h
 //   quit          (or the end of input) save PlayerPrefs and end
 //   server on|off start or stop the game server's stand-in (with --server)
@@ -80,7 +81,7 @@ public static class Host {
 		case "press":
 			Drawn hit = Engine.LastFrame.FindLast(d => d.Kind == "button" && d.Name == rest);
 			if (hit == null) return "error: no button named '" + rest + "' in the last frame";
-			Engine.Tap(hit.Rect.center.x, hit.Rect.center.y);
+			Engine.Tap(hit.Rect.center.x, hit.Rect.center.y, rest);
 			return "ok";
 		case "screen":
 			foreach (Drawn d in Engine.LastFrame)

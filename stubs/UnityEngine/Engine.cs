@@ -79,11 +79,14 @@ namespace UnityEngine {
 		}
 
 		// Press on one frame, release on the next; x, y on the 960 x 640 screen with the origin at the top left.
-		public static void Tap(float x, float y) {
+		// With a button's name, only a Button of that name takes the tap, even under another one.
+		public static void Tap(float x, float y, string button = null) {
+			GUI.only = button;
 			Input.Press(new Vector3(x, Screen.height - y, 0));
 			Frame();
 			Input.Release();
 			Frame();
+			GUI.only = null;
 		}
 
 		internal static void WriteLog(string line) {

@@ -1,6 +1,6 @@
 // Stand-in for the Unity 4 engine (UnityEngine): the immediate-mode GUI (OnGUI). Nothing is painted: each call
 // records what it draws (Engine.LastFrame) at its place on the 960 x 640 screen, after group offsets and GUI.matrix;
-// a Button whose place holds the point of a tap's release returns true once.
+// a Button whose place holds the point of a tap's release returns true once (for a tap at a named button, only that one).
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -12,6 +12,7 @@ namespace UnityEngine {
 
 	public class GUI {
 		internal static Vector2? tap;
+		internal static string only;
 		static List<Drawn> drawn;
 		static MonoBehaviour owner;
 		struct Group { public Vector2 offset; public Rect? clip; }
@@ -103,7 +104,7 @@ namespace UnityEngine {
 		public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, new GUIContent(image), style); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style) {
 			Rect? s = Record("button", Name(content), position);
-			if (!s.HasValue || !tap.HasValue || !enabled || !s.Value.Contains(tap.Value)) return false;
+			if (!s.HasValue || !tap.HasValue || !enabled || !s.Value.Contains(tap.Value) || (only != null && only != Name(content))) return false;
 			tap = null;
 			return true;
 		}

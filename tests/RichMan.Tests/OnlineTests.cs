@@ -214,10 +214,10 @@ public class OnlineTests : IDisposable {
 		string saved = PlayerPrefs.GetString("saveGameId[1]");
 		Scene.Press("load_btn_1");	// the save screen stays: upload
 		PlayerPrefs.DeleteKey("saveGameId[1]");
-		Globals.delegates().downloadGameData();	// load_btn_2's call (on blank art it lies under load_btn_1)
-		Engine.Run(0.5f);
-		Assert.Equal(saved, PlayerPrefs.GetString("saveGameId[1]"));
 		LoginData.lastUploadDateTime = DateTime.Now.AddMinutes(-2);	// a minute must pass between two transfers
+		Engine.Frame();
+		Scene.Press("load_btn_2");	// download (on blank art it lies under load_btn_1)
+		Assert.Equal(saved, PlayerPrefs.GetString("saveGameId[1]"));
 		server.Stop();
 		Engine.Frame();
 		Scene.Press("load_btn_1");

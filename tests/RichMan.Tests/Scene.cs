@@ -45,7 +45,7 @@ static class Scene {
 	public static void Press(string name) {
 		Drawn d = Find("button", name);
 		Assert.True(d != null, "no button " + name + " in the last frame");
-		Engine.Tap(d.Rect.center.x, d.Rect.center.y);
+		Engine.Tap(d.Rect.center.x, d.Rect.center.y, name);
 		Engine.Run(0.5f);
 	}
 	// Runs frames until the condition holds (true) or the simulated seconds pass (false).
