@@ -4,6 +4,8 @@
 //   tap X Y       press and release at X, Y on the 960 x 640 screen (top-left origin), over two frames
 //   press NAME    tap the centre of the button drawn in the last frame whose image name (or text) is NAME; that button
 //                 answers even under another one
+//   key NAME      a key (a KeyCode name, e.g. Escape: the Android back key) down for one frame
+//   drag X1 Y1 X2 Y2  press at X1, Y1, move to X2, Y2 over ten frames, release there
 //   screen        print what the last frame drew, one line each: button|image|label NAME-or-TEXT x y w h
 //   quit          (or the end of input) save PlayerPrefs and end
 //   server on|off start or stop the game server's stand-in (with --server)
@@ -82,6 +84,17 @@ public static class Host {
 			Drawn hit = Engine.LastFrame.FindLast(d => d.Kind == "button" && d.Name == rest);
 			if (hit == null) return "error: no button named '" + rest + "' in the last frame";
 			Engine.Tap(hit.Rect.center.x, hit.Rect.center.y, rest);
+			return "ok";
+		case "key":
+			KeyCode key;
+			if (a.Length != 1 || !Enum.TryParse(a[0], out key)) return "error: usage: key NAME (a KeyCode name)";
+			Engine.Key(key);
+			return "ok";
+		case "drag":
+			float[] p = new float[4];
+			for (int i = 0; i < 4; i++)
+				if (a.Length != 4 || !float.TryParse(a[i], NumberStyles.Float, CultureInfo.InvariantCulture, out p[i])) return "error: usage: drag X1 Y1 X2 Y2";
+			Engine.Drag(p[0], p[1], p[2], p[3]);
 			return "ok";
 		case "screen":
 			foreach (Drawn d in Engine.LastFrame)

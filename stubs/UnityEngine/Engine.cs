@@ -89,6 +89,24 @@ namespace UnityEngine {
 			GUI.only = null;
 		}
 
+		// Press at x1, y1, move to x2, y2 over ten frames, release there.
+		public static void Drag(float x1, float y1, float x2, float y2) {
+			Input.Press(new Vector3(x1, Screen.height - y1, 0));
+			Frame();
+			for (int i = 1; i <= 10; i++) {
+				Input.Move(new Vector3(x1 + (x2 - x1) * i / 10, Screen.height - (y1 + (y2 - y1) * i / 10), 0));
+				Frame();
+			}
+			Input.Release();
+			Frame();
+		}
+
+		// A key down for one frame (Input.GetKeyDown).
+		public static void Key(KeyCode key) {
+			Input.Key(key);
+			Frame();
+		}
+
 		internal static void WriteLog(string line) {
 			Console.Error.WriteLine(line);
 			if (Log != null) Log(line);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity 4 engine (UnityEngine): Time (simulated, 30 frames a second), Screen (960 x 640) and
-// Input (the mouse as the host's taps move it; no keys, no touches, no tilt).
+// Input (the mouse as the host's taps and drags move it, a key the host presses; no touches, no tilt).
 using System;
 
 namespace UnityEngine {
@@ -36,7 +36,9 @@ namespace UnityEngine {
 
 	public static class Input {
 		static Vector3 pos, last, pressAt;
+		static Vector3? moveTo;
 		static bool down, held, up, pressNext, releaseNext;
+		static KeyCode keyDown, keyNext;
 
 		// Pixels with the origin at the bottom left, as in Unity.
 		public static Vector3 mousePosition { get { return pos; } }
@@ -52,15 +54,21 @@ namespace UnityEngine {
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == keyDown; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetKey(KeyCode key) { return false; }
 
 		internal static void Press(Vector3 p) { pressAt = p; pressNext = true; }
 		internal static void Release() { releaseNext = true; }
+		internal static void Move(Vector3 p) { moveTo = p; }
+		internal static void Key(KeyCode key) { keyNext = key; }
 		internal static void Step() {
 			last = pos;
 			down = up = false;
+			keyDown = keyNext;
+			keyNext = KeyCode.None;
+			if (moveTo.HasValue) pos = moveTo.Value;
+			moveTo = null;
 			if (pressNext) {
 				pressNext = false;
 				pos = last = pressAt;
@@ -75,7 +83,9 @@ namespace UnityEngine {
 		internal static Vector2? Released() { return up ? new Vector2(pos.x, Screen.height - pos.y) : (Vector2?)null; }
 		internal static void Reset() {
 			pos = last = pressAt = Vector3.zero;
+			moveTo = null;
 			down = held = up = pressNext = releaseNext = false;
+			keyDown = keyNext = KeyCode.None;
 		}
 	}
 }

@@ -47,7 +47,7 @@ public class StartTests {
 	[Fact]
 	public void BackKeyOnTheMenuLeavesTheProgram() {
 		Scene.Start();
-		MenuView.delegates().OnPressKeyBack();
+		Engine.Key(KeyCode.Escape);
 		Assert.True(Engine.QuitRequested);
 	}
 }
