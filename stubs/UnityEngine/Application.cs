@@ -42,8 +42,11 @@ namespace UnityEngine {
 		}
 		// Ends the program after the host's current command (Engine.QuitRequested).
 		public static void Quit() { Engine.QuitRequested = true; }
-		// Nothing is opened: the last url asked for is kept here for the tests.
-		public static void OpenURL(string url) { lastOpenedURL = url; }
+		// The browser opens the url: its address is printed to standard error, and the last one kept here for the tests.
+		public static void OpenURL(string url) {
+			Console.Error.WriteLine("browser: " + url);
+			lastOpenedURL = url;
+		}
 		public static string lastOpenedURL { get; internal set; }
 	}
 

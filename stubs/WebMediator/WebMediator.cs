@@ -1,5 +1,6 @@
-// Stand-in for the WebMediator native web-view plugin: there is no web view here. Install / LoadUrl / Show only
-// record the page and whether it was asked to show (WebMediator.Page, WebMediator.Shown); nothing is drawn.
+// Stand-in for the WebMediator native web-view plugin: there is no web view here. Install / LoadUrl / Show
+// record the page and whether it was asked to show (WebMediator.Page, WebMediator.Shown); Show prints the page's
+// address to standard error, as the device would open it; nothing is drawn.
 public static class WebMediator {
 	public static bool Installed { get; private set; }
 	public static string Page { get; private set; }
@@ -14,6 +15,7 @@ public static class WebMediator {
 	}
 
 	public static void Show() {
+		System.Console.Error.WriteLine("web view: " + Page);
 		Shown = true;
 	}
 }
