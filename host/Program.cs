@@ -6,7 +6,8 @@
 //                 answers even under another one
 //   key NAME      a key (a KeyCode name, e.g. Escape: the Android back key) down for one frame
 //   drag X1 Y1 X2 Y2  press at X1, Y1, move to X2, Y2 over ten frames, release there
-//   screen        print what the last frame drew, one line each: button|image|label NAME-or-TEXT x y w h
+//   screen        print the ex2D sprite fonts shown (text TEXT x y w h), then what the last frame drew, one line each:
+//                 button|image|label NAME-or-TEXT x y w h
 //   quit          (or the end of input) save PlayerPrefs and end
 //   server on|off start or stop the game server's stand-in (with --server)
 // Options: --sale-mode NAME sets MySettings.APP_SALE_MODE before the scene is built; --server starts the game server's
@@ -97,9 +98,9 @@ public static class Host {
 			Engine.Drag(p[0], p[1], p[2], p[3]);
 			return "ok";
 		case "screen":
-			foreach (Drawn d in Engine.LastFrame)
-				Console.Out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:0.##} {3:0.##} {4:0.##} {5:0.##}",
-					d.Kind, d.Name.Replace("\r", "").Replace("\n", "\\n"), d.Rect.x, d.Rect.y, d.Rect.width, d.Rect.height));
+			foreach (exSpriteFont f in UnityEngine.Object.FindObjectsOfType(typeof(exSpriteFont)))
+				if (f.enabled && f.renderer.isVisible) Print("text", f.text, Place(f));
+			foreach (Drawn d in Engine.LastFrame) Print(d.Kind, d.Name, d.Rect);
 			return "ok";
 		case "server":
 			if (server == null || (rest != "on" && rest != "off")) return "error: usage: server on|off (with --server)";
@@ -109,5 +110,22 @@ public static class Host {
 		default:
 			return "error: unknown command '" + cmd + "'";
 		}
+	}
+
+	static void Print(string kind, string name, Rect r) {
+		Console.Out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:0.##} {3:0.##} {4:0.##} {5:0.##}",
+			kind, name.Replace("\r", "").Replace("\n", "\\n"), r.x, r.y, r.width, r.height));
+	}
+
+	// A sprite font's text on the screen (top-left origin): its size as a GUI label of the font's size would measure it,
+	// scaled as the sprite is and placed by its anchor (column anchor % 3, row anchor / 3) at its position.
+	static Rect Place(exSpriteFont f) {
+		Vector2 size = new GUIStyle { fontSize = f.fontInfo.size }.CalcSize(new GUIContent(f.text));
+		float w = size.x * f.transform.lossyScale.x, h = size.y * f.transform.lossyScale.y;
+		Vector3 o = f.transform.position;
+		int a = (int)f.anchor;
+		Vector3 topLeft = new Vector3(o.x - w * (a % 3) / 2f, o.y + h * (a / 3) / 2f, o.z);
+		Vector3 p = Camera.main.WorldToScreenPoint(topLeft), q = Camera.main.WorldToScreenPoint(topLeft + new Vector3(w, -h, 0));
+		return Rect.MinMaxRect(p.x, Screen.height - p.y, q.x, Screen.height - q.y);
 	}
 }
