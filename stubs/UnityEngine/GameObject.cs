@@ -183,9 +183,11 @@ namespace UnityEngine {
 			return Engine.objects.FindAll(g => g.tag == tag && !g.destroyed && g.activeInHierarchy).ToArray();
 		}
 
-		internal static GameObject Blank(string name) {
+		// scripts: a text resource naming the scripts that the prefab carries, one class name a line
+		internal static GameObject Blank(string name, TextAsset scripts = null) {
 			GameObject g = new GameObject(name, true);
 			g.blank = true;
+			if (scripts != null) foreach (string s in scripts.text.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)) g.AddComponent(s);
 			return g;
 		}
 	}

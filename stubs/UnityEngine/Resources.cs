@@ -19,7 +19,8 @@ namespace UnityEngine {
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		// A file of the path (any extension; names matched without regard to case): .txt/.bytes... as a TextAsset,
 		// .png/.jpg as a Texture2D of the image's size, .ogg/.wav/.mp3 as an AudioClip. Missing: null for Object and
-		// TextAsset; a blank 64x64 texture for Texture; a blank prefab for GameObject; a blank new one of other types.
+		// TextAsset; a blank 64x64 texture for Texture; a blank prefab for GameObject (carrying the scripts that a text file
+		// of its name lists, one class name a line: LandInfo.txt); a blank new one of other types.
 		public static Object Load(string path, Type systemTypeInstance) {
 			string key = systemTypeInstance.FullName + ":" + path;
 			Object o;
@@ -68,7 +69,7 @@ namespace UnityEngine {
 			Object o = null;
 			if (type == typeof(Object) || type == typeof(TextAsset) || type.IsAbstract) return null;
 			if (type == typeof(Texture) || type == typeof(Texture2D)) o = new Texture2D(64, 64);
-			else if (type == typeof(GameObject)) o = GameObject.Blank(name);
+			else if (type == typeof(GameObject)) o = GameObject.Blank(name, Load<TextAsset>(path));
 			else if (typeof(Component).IsAssignableFrom(type)) return GameObject.Blank(name).GetComponent(type);
 			else if (type.GetConstructor(Type.EmptyTypes) != null || typeof(ScriptableObject).IsAssignableFrom(type)) o = (Object)Activator.CreateInstance(type, true);
 			if (o != null) o.name = name;

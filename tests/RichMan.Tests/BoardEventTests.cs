@@ -38,10 +38,10 @@ public class BoardEventTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
-	// A land tapped on the board (no event going on) shows its name, worth and fee (LandInfoView), a road tile what it is;
-	// the dice still roll.
+	// A land tapped on the board (no event going on) shows its name, worth and fee (LandInfoView) for 1.2 s, a road tile
+	// what it is; the dice still roll.
 	[Fact]
-	public void TappingALandOnTheBoardShowsItsNameWorthAndFeeTillTheTurnGoesOn() {
+	public void TappingALandOnTheBoardShowsItsNameWorthAndFeeForAWhile() {
 		Scene.NewGame();
 		BuildData land = ViewPlay.imgBG.unBuildData.Cast<BuildData>().Where(b => b.imgLand.renderer.isVisible).First();
 		land.landLost();
@@ -51,10 +51,14 @@ public class BoardEventTests {
 		Engine.Run(1);
 		CardTests.TapBoard("imgLand (" + land.buPos.ToString() + ")");
 		Assert.Equal(EVENT_ID._EVENT_LAND_INFO_, ViewPlay.delegates.happendEvent);
-		string text = UnityEngine.Object.FindObjectsOfType(typeof(exSpriteFont)).Cast<exSpriteFont>().Last().text;
+		exSpriteFont font = UnityEngine.Object.FindObjectsOfType(typeof(exSpriteFont)).Cast<exSpriteFont>().Last();
+		string text = font.text;
 		Assert.Contains(SYSTEM_MSG.msgType(32, land.buLandId), text);
 		Assert.Contains(Game.numberCommaFormat(land.getTotalWorth()), text);
 		Assert.Contains(Game.numberCommaFormat(land.getLandFee()), text);
+		Engine.Run(0.9f);
+		Assert.True(font != null);
+		Assert.True(Scene.Until(() => font == null, 0.2f));
 		BackGroundView bg = ViewPlay.imgBG; // and a road tile tapped shows what the tile is
 		List<int> tile = Human.checkForNextStep(9, true).First(p => bg.map(1, p[0], p[1]) >= 61 && bg.map(2, p[0], p[1]) == 0);
 		CardTests.TapBoard("imgRoad (" + tile[0] + "," + tile[1] + ")");
