@@ -58,6 +58,7 @@ public class BasicView : ViewBase {
 	static Action<bool> popupCallback;
 
 	float inputTime = -1;
+	static int backKeyFrame = -1;	//the frame whose back key a view has answered
 	Vector2 dragDelta;
 
 	public virtual void drawView() {
@@ -109,7 +110,10 @@ public class BasicView : ViewBase {
 		if (Input.GetMouseButtonDown(0)) OnPress(pos);
 		else if (Input.GetMouseButtonUp(0)) OnRelease(pos);
 		else if (isDown) OnMove(pos);
-		if (Input.GetKeyDown(KeyCode.Escape)) OnPressKeyBack();
+		if (Input.GetKeyDown(KeyCode.Escape) && backKeyFrame != Time.frameCount) {
+			backKeyFrame = Time.frameCount;	//one view answers a press: the menu that a closing screen shows doesn't read it again
+			OnPressKeyBack();
+		}
 	}
 
 	//no UI view shown after this one is enabled; a view that is not a UI view (the HUD) is under every UI view

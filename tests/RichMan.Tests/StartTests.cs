@@ -44,9 +44,15 @@ public class StartTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	// The back key closes a screen opened from the menu (and only that), then on the menu leaves the program.
 	[Fact]
 	public void BackKeyOnTheMenuLeavesTheProgram() {
 		Scene.Start();
+		Scene.Press("menu_btn_option");
+		Engine.Key(KeyCode.Escape);
+		Engine.Run(0.5f);
+		Assert.False(Engine.QuitRequested);
+		Assert.NotNull(Scene.Find("button", "menu_btn_play"));
 		Engine.Key(KeyCode.Escape);
 		Assert.True(Engine.QuitRequested);
 	}
