@@ -48,6 +48,7 @@ namespace UnityEngine {
 			Random.Reseed();
 			Resources.Clear();
 			Application.lastOpenedURL = null;
+			WebMediator.Close();
 		}
 
 		// One frame: pending Starts, Update, due Invokes, coroutine steps, LateUpdate, then the OnGUI pass.
@@ -101,9 +102,9 @@ namespace UnityEngine {
 			Frame();
 		}
 
-		// A key down for one frame (Input.GetKeyDown).
+		// A key down for one frame (Input.GetKeyDown); the back key closes the web view's page instead where one is shown.
 		public static void Key(KeyCode key) {
-			Input.Key(key);
+			if (key != KeyCode.Escape || !WebMediator.Close()) Input.Key(key);
 			Frame();
 		}
 

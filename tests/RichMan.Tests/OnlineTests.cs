@@ -156,6 +156,18 @@ public class OnlineTests : IDisposable {
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	// The web help (no exit button on a device) is left with the back key, back to the menu.
+	[Fact]
+	public void TheWebHelpIsLeftWithTheBackKey() {
+		LogIn();
+		Scene.Press("menu_btn_help");
+		Assert.EndsWith("help_en.htm", WebMediator.Page);
+		Engine.Key(KeyCode.Escape);
+		Assert.False(Engine.QuitRequested);
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Engine.QuitRequested);
+	}
+
 	[Fact]
 	public void TheMenusDailyButtonAsksTheServerAndGivesDayOne() {
 		LogIn();
