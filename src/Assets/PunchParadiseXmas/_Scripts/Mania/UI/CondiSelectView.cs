@@ -1459,6 +1459,11 @@ public class SelectView : BasicView
                     int showNewChar = RootViewController.shareDelegate.gamedata.showNewChar;
 
                     exAtlas a = atlas_char[GameData.char_suit_id(showNewChar)];
+                    if (a == null)
+                    {
+                        atlas_char[GameData.char_suit_id(showNewChar)] = loadAtlasByCondis("ui_char_menu_Atlas", GameData.getSuit(GameData.char_suit_id(showNewChar)));
+                        a = atlas_char[GameData.char_suit_id(showNewChar)];
+                    }
                     int index = a.GetIndexByName("options_player" + (showNewChar + 1) + "_1@2x");
                     if (index == -1)
                         continue;
