@@ -145,14 +145,14 @@ public class GiftView : BasicView {
         string light_sfx = parseGiftPic(gift_id,gift_code);
         Texture2D picture=loadImage(light_sfx, image_folder);
 
-        if (light_sfx.StartsWith("card_"))
+        if (light_sfx != null && light_sfx.StartsWith("card_"))
             picture = loadImage(light_sfx, "card");
         drawImage(x + 24, y + 33, picture);
 
 
         // get gift amount
         Texture2D image_number = loadImage("loginPrize_num");
-        drawText(new Vector2(x+127, y+ 88), new Vector2(11f, 1f), -4, ":1", image_number, 48);
+        drawText(new Vector2(x+127, y+ 88), new Vector2(11f, 1f), -4, ":" + gift_amount, image_number, 48);
 
         if (i == Activity.daily_day && daily_giftid!=null) {
             if (gift_id.StartsWith("R-")) {
