@@ -168,6 +168,28 @@ public class CardTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
+	// The hype card doubles the fees of the human's street beside it for five days.
+	[Fact]
+	public void TheHypeCardDoublesTheStreetsFeesForFiveDays() {
+		Scene.NewGame();
+		BackGroundView bg = ViewPlay.imgBG;
+		BuildData own = LandsNear(Human).First(b => bg.getBuildData(CGPoint.CGPointMake(b.buPos.x + 1, b.buPos.y)) == b);
+		Human.currPos = CGPoint.CGPointMake(own.buPos.x + 1, own.buPos.y); // on the road beside it
+		bg.moveImageView(Human.imgChar, Human.currPos, 0);
+		own.upgradeLand(Human._id);
+		int fee = own.getLandFee(), day = RootViewController.shareDelegate.gamedata.roundCount;
+		UseCard((int)CARD_ID._CARD_HYPING_);
+		TurnBack(10);
+		Assert.Equal(2 * fee, own.getLandFee());
+		while (RootViewController.shareDelegate.gamedata.roundCount < day + 5) {
+			Assert.True(own.isHyping());
+			Scene.Press("dice_board");
+			TurnBack();
+		}
+		Assert.Equal(fee, own.getLandFee());
+		Assert.Empty(Scene.Exceptions);
+	}
+
 	[Fact]
 	public void TheBarrierCardGoesOnTheRoadTappedOnTheBoard() {
 		Scene.NewGame();

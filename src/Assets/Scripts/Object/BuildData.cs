@@ -246,7 +246,7 @@ public class BuildData
 		if(buOwner == -1)//因为本方法原来是作为兴建时调用
 		return;
 		
-		ViewPlay.imgBG.HypingBuilding.Add(buPos.ToString(),string.Empty+ RootViewController.shareDelegate.gamedata.roundCount+5);
+		ViewPlay.imgBG.HypingBuilding.Add(buPos.ToString(),string.Empty+ (RootViewController.shareDelegate.gamedata.roundCount+5));
 		
 		initFloorFee();
 	}
