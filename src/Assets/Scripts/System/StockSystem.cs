@@ -545,10 +545,11 @@ public class StockSystem {
 		stocks = new List<StockData>(reps.Length);
 		
 		for(int i=0; i<reps.Length; i++){
+			if(reps[i].Length == 0) continue;
 			stocks.Add( new StockData(reps[i]) );
 		}
 
-		if(stocks == null){
+		if(stocks.Count == 0){
 			Debug.Log("StockSystem ERROR: system["+savedIndex+"] is empty");
 		}
 		
