@@ -70,13 +70,16 @@ public class BoardEventTests {
 	}
 
 	// The newspaper tile shows the news drawn and applies it: the income tax takes a tenth of every player's cash and bank
-	// for the jackpot; the typhoon (Wind) blows the players on the road to each other's places.
+	// for the jackpot; the typhoon (Wind) blows the players on the road to each other's places; the environment award goes to
+	// the players with the fewest lands.
 	[Theory]
 	[InlineData(5)]
 	[InlineData(17)]
+	[InlineData(3)]
 	public void TheNewsDrawnIsShownAndAppliedToThePlayers(int news) {
 		Scene.NewGame();
 		var players = RootViewController.shareDelegate.gamedata.playTurnIds.Select(id => ViewPlay.delegates.getIdChar(id)).ToList();
+		if (news == 3) ViewPlay.imgBG.unBuildData.Cast<BuildData>().First(b => b.buType == 0).upgradeLand(players[0]._id);
 		var cash = players.Select(c => (int)c.getTotalCash()).ToList();
 		int jackpot = RootViewController.shareDelegate.gamedata.lottery;
 		NextDraw(20, news);
@@ -88,6 +91,10 @@ public class BoardEventTests {
 			Assert.True(Scene.Until(() => !CardTests.Playing("Wind"), 20));
 			Assert.Equal(places.OrderBy(p => p), players.Select(c => c.currPos.ToString()).OrderBy(p => p));
 			Assert.All(players, c => Assert.NotEqual(places[players.IndexOf(c)], c.currPos.ToString()));
+		} else if (news == 3) {
+			Assert.True(Scene.Until(() => NewsView.delegates() == null || !NewsView.delegates().enabled, 5));
+			int prize = Constants._NEWS_VALUE_[news] * RootViewController.shareDelegate.gamedata.govPriceIndex;
+			Assert.Equal(cash.Select((c, i) => i == 0 ? c : c + prize), players.Select(c => (int)c.getTotalCash()));
 		} else {
 			Assert.True(Scene.Until(() => NewsView.delegates() == null || !NewsView.delegates().enabled, 5));
 			var tax = cash.Select(c => c / 10).ToList();

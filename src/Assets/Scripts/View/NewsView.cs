@@ -118,7 +118,7 @@ public class NewsView : BasicView
 				foreach(Dictionary<string,int> state in playerStateList)
 				{
 					if(newsId==2 && state[OWNLAND]<playerStateList[0][OWNLAND])break;
-					if(newsId==3 && state[OWNLAND]>playerStateList[playerStateList.Count-1][OWNLAND])break;
+					if(newsId==3 && state[OWNLAND]>playerStateList[playerStateList.Count-1][OWNLAND])continue;
 					matchStateList.Add(state);
 				}
 				if(matchStateList.Count>1)//解tie;
