@@ -3120,8 +3120,7 @@ public class ViewPlay : ViewBase
                 }
                 else if (("" + jsonObj["event_id"]) == "pay")
                 {
-                    Hashtable lastJson = (Hashtable)MiniJSON.jsonDecode("" + tempBufferArr[tempBufferArr.Count - 1]);
-                    int fromCharId = int.Parse("" + lastJson["fromCharId"]);
+                    int fromCharId = int.Parse("" + jsonObj["fromCharId"]);
                     int getprise = payMoney;
                     delegates.getIdChar(toCharId).pay(getprise,-1);
                     delegates.removeTempBuffer1st();
@@ -3164,8 +3163,7 @@ public class ViewPlay : ViewBase
             }
             else if ("" + jsonObj["event"] == "landfee")
             {
-                Hashtable bf = (Hashtable)MiniJSON.jsonDecode("" + tempBufferArr[tempBufferArr.Count - 1]);
-                int eventId = int.Parse("" + bf["event_id"]);
+                int eventId = int.Parse("" + jsonObj["event_id"]);
                 int getprise = payMoney;
                 if (!getIdChar(toCharId).isAI && getprise >= getIdChar(toCharId).getTotalProperty() && Globals.check_InGameADVedio())
                 {
@@ -4091,7 +4089,7 @@ public class ViewPlay : ViewBase
             }
             else
             {
-                for (int i = 0; i < max - builddata.buFloor; i++)
+                for (int i = builddata.buFloor; i < max; i++)
                 {
                     builddata.upgradeLand(-1);
                 }
