@@ -296,7 +296,7 @@ public class AchieveView : BasicView
 	public static void recordAchievement_PassLevel()
 	{
 		List<string> achieve = getLastAchievement(ACHIEVE_ID.PASS_MAP);
-		if (int.Parse(achieve[3]) == (int)RootViewController.shareDelegate.gamedata.level) {
+		if (getAchieveIndex(ACHIEVE_ID.PASS_MAP) + 1 == (int)RootViewController.shareDelegate.gamedata.level) {
 			doneAchievement(ACHIEVE_ID.PASS_MAP, 1);
 		}
 		increaseAchievement(ACHIEVE_ID.WON);
