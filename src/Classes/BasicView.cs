@@ -52,7 +52,14 @@ public class BasicView : ViewBase {
 	static Dictionary<string, Texture2D> images = new Dictionary<string, Texture2D>();
 	static List<BasicView> shown = new List<BasicView>(); //in the order they were last enabled
 	static GUIStyle plain = new GUIStyle();
-	static Texture2D white = new Texture2D(1, 1);
+	static Texture2D white = whiteTexture();
+
+	static Texture2D whiteTexture() {
+		Texture2D t = new Texture2D(1, 1);
+		t.SetPixel(0, 0, Color.white);
+		t.Apply();
+		return t;
+	}
 	static AudioSource music, sound;
 	static bool nextMusic; //the music is to be followed by the next one when it ends
 	static Action<bool> popupCallback;
