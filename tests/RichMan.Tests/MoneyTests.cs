@@ -130,7 +130,7 @@ public class MoneyTests {
 		Engine.Tap(open.Rect.x + 4, open.Rect.center.y); // its part clear of the blank board art under info_shares
 		Engine.Run(0.5f);
 		int bank = me.bank;
-		int shares = Mathf.Min(bank / stock.price * 100, stock.amount);
+		int shares = Mathf.Min(bank * 100 / stock.price, stock.amount);
 		Scene.Press("stock_btn_2");
 		Key("9", 6);
 		Scene.Press("btn_ok_s");

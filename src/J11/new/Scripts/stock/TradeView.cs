@@ -81,7 +81,7 @@ public class TradeView : BasicView
 		}
 
 		if (_isBuy) {
-			maxTrade = _investor.deposit / _stock.price * 100;
+			maxTrade = (int)((long)_investor.deposit * 100 / _stock.price);
 			maxTrade = Mathf.Min(maxTrade, _stock.amount);
 		} else {
 			maxTrade = owning.ownedNum;
