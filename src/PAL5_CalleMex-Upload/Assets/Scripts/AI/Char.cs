@@ -2664,7 +2664,7 @@ public class Char : ViewBase {
 			}
 		}
 
-		list.Sort(new Comparison<Dictionary<string, int>>(Char.CompareLandsFee));
+		list.Sort(new Comparison<Dictionary<string, int>>(Char.CompareFee));
 		if (list.Count > 0) {
 			this.bufferEvent = list[0][Char.PLAYERID];
 			this.sayUseCardName(cardId);
@@ -4200,6 +4200,7 @@ public class Char : ViewBase {
 			}
 		}
 		int[] throwRates = new int[]{60, 30, 10 };
+		bool throwable = false;
 		foreach (int cardId in candidates) {
 			bool mustKeep = false;
 			for (int k = 0; k < Constants._AI_MUST_BUY_CARD_[this._id].Length; k++) {
@@ -4208,6 +4209,7 @@ public class Char : ViewBase {
 				}
 			}
 			if (!mustKeep || duplicates.Contains(cardId)) {
+				throwable = true;
 				int rateIndex = 0;
 				for (int l = 0; l < 3; l++) {
 					if (Constants._CARD_ATTRIBUTE_[cardId] == Constants._AI_SALE_CARD_ATTRIBUTE_LIST_[this._id][l]) {
@@ -4238,7 +4240,7 @@ public class Char : ViewBase {
 		}
 
 		int thrownCount = toThrow.Count;
-		if (thrownCount < mustThrow) {
+		if (thrownCount < mustThrow && (thrownCount > 0 || throwable)) {
 			this.checkForThrowCard(mustThrow - thrownCount);
 		} else {
 			this.mylog("end sale card");
@@ -4723,7 +4725,7 @@ public class Char : ViewBase {
 		float investedCost = 0f;
 		double availableCost = Constants._AI_STOCK_RATE_[this._id] * (this.money + this.bank) / 100;
 		foreach (Owning owned in this.ownStocks) {
-			investedCost = owned.ownedNum * owned.averageCost;
+			investedCost += owned.ownedNum * owned.averageCost;
 		}
 		if (this.credit > 0 && this.creditDeadline <= 16) {
 			canBuy = false;
@@ -4819,7 +4821,7 @@ public class Char : ViewBase {
 			buyStock.total -= buyNum;
 			this.bank -= buyNum * buyStock.price / 100;
 			owning2.ownedNum += buyNum;
-			owning2.averageCost = (owning2.averageCost + buyNum * buyStock.price / 100f) / owning2.ownedNum;
+			owning2.averageCost = (owning2.averageCost * (owning2.ownedNum - buyNum) + buyNum * buyStock.price / 100f) / owning2.ownedNum;
 			this.ownStocks[this.ownStocks.IndexOf(owning2)] = owning2;
 			ArrayList buyMsg = Game.arrayWithObjects(new object[]{buyStock.stockName, Game.numberCommaFormat(buyNum) });
 			string buyText = SYSTEM_MSG.msgType(10, 1, buyMsg);
