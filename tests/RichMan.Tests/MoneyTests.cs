@@ -247,16 +247,20 @@ public class MoneyTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
-	// AuctionView (a land put up for sale by the magic house or the sale card): a bid by a player without the asking price
-	// is refused; the best bidder pays the price into the jackpot and gets the land.
-	[Fact]
-	public void AnAuctionRefusesABidWithoutTheMoneyAndSellsToTheBestBidder() {
+	// AuctionView (a land put up for sale by the magic house or the sale card): a bid by a player without the asking price,
+	// or with it but not the raise on top, is refused; the best bidder pays the price into the jackpot and gets the land.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AnAuctionRefusesABidWithoutTheMoneyAndSellsToTheBestBidder(bool holdsTheAskingPrice) {
 		Scene.NewGame();
 		Char me = Current;
 		BuildData lot = FreeLand();
 		lot.upgradeLand(me._id);
+		int mine = holdsTheAskingPrice ? lot.getTotalWorth() / 2 : 0;
+		int theirs = holdsTheAskingPrice ? lot.getTotalWorth() : 1600; // the robots raise only while the price is within a third of their cash
 		var money = new Dictionary<int, int>();
-		foreach (int id in Data.playTurnIds) money[id] = ViewPlay.delegates.getIdChar(id).money = id == me._id ? 0 : 1600;
+		foreach (int id in Data.playTurnIds) money[id] = ViewPlay.delegates.getIdChar(id).money = id == me._id ? mine : theirs;
 		int jackpot = Data.lottery;
 		MainInfoView.delegates().closeUserMainBar();
 		ViewPlay.imgBG.selectPoint = lot.buPos;
@@ -264,7 +268,7 @@ public class MoneyTests {
 		Assert.True(Scene.Until(() => Scene.Find("image", "auction_t1") != null, 30)); // the human's turn to bid
 		Tap(Engine.LastFrame.FindAll(d => d.Kind == "button" && d.Rect.y == 276)[1]); // the first raise
 		Assert.True(Scene.Until(() => !AuctionView.delegates().enabled, 60));
-		Assert.Equal(0, me.money);
+		Assert.Equal(mine, me.money);
 		Assert.NotEqual(me._id, lot.buOwner);
 		int paid = Data.lottery - jackpot;
 		if (lot.buOwner == -1) Assert.Equal(lot.getTotalWorth(), paid);

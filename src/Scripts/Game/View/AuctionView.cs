@@ -273,7 +273,7 @@ public class AuctionView : BasicView
 		case 1:
 		case 2:
 		case 3:
-			if (c.money < this.nowPrice) {
+			if (c.money < this.nowPrice + Constants._GOV_SALE_BASE_ADD_PRICE_[i - 1]) {
 				setPriceImage(whosTurn, AUCTION_STATE.AUCTION_NOMONEY);
 			} else {
 				setPriceImage(whosTurn, AUCTION_STATE.AUCTION_NON);
