@@ -219,6 +219,8 @@ public class UpgradeLandView : BasicView
 				_select_ = n;
 				_event_ = (5 * (_select_ + 1)) + 1;
 				buildevent = _select_ + 1;
+				cost = MAPS_INFO.TLandCost(buildevent, floorevent);
+				price = Game.numberCommaFormat(cost);
 				info = SYSTEM_MSG.msgType(11, _select_, null);
 			}
 		}
