@@ -1,19 +1,7 @@
 using UnityEngine;
 
-public class ATMView : BasicView {
-	private int total;
-	private int cash;
-	private int deposit;
-	private int limit;
-	
-	private string message = "Please choose your lucky number";
-	private Rect talkFrame = new Rect(72, 68, 300, 42);
-	private Rect cashFrame = new Rect(286, 214, 234, 40);
-	private Rect depositFrame = new Rect(286, 390, 234, 40);
-	private Rect sliderFrame = new Rect(120, 276+12, 528, 72);
-	private int speakIndex;
-	private bool enterBank = true;
-	private bool closeWithdraw = false;
+public class BankView : BasicView {
+
 
 	private enum SPEAK_INDEX : int {
 		WELCOME_ATM = 0,
@@ -26,122 +14,114 @@ public class ATMView : BasicView {
 		LOAN_REMIND,		//remind limitation 
 		REPAY_COMPLETE,		//comment after repay completion
 		BANK_BYE,			//thanks
-		BANK_WITHDRAW_DISABLE
 	};
 	
-	
-	//========shared=========
-	private static  ATMView _ATMView=null;
-	public static ATMView delegates()
-	{
-		return _ATMView; 
-	}
+	private string message = "May I help you?";
+	private Rect dialogFrame = new Rect(408, 206, 202, 108);
+	private bool canLoan;
+	private bool canRepay;
+	private int speakIndex;
+	private bool enterBank = false;
 
-	public static void create() 
+	//========shared=========
+	private static  BankView _BankView=null;
+	public static BankView delegates()
 	{
-		if (delegates()==null)
+		return _BankView; 
+	}
+	
+	public static void create()
+	{
+		if (delegates() == null)
 		{
-			ViewPlay.delegates.gameObject.AddComponent<ATMView>(); 
+			ViewPlay.delegates.gameObject.AddComponent<BankView>(); 
 		}
 		delegates().expireView();
 	}
-	
+
 	public void expireView()
 	{
+		int debt_limit = (int)(RootViewController.shareDelegate.gamedata.defaultMoney*1.8f);
 		bool unBankBlock = !ViewPlay.delegates.getCurrChar().isBankBlock();
-		bool borrowing = ViewPlay.delegates.getCurrChar().credit > 0;
-		bool facility = ((unBankBlock && !borrowing) || borrowing);
-		enterBank = (RootViewController.shareDelegate.gamedata.step == 0) && facility;
-		cash = ViewPlay.delegates.getCurrChar().money;
-		deposit = ViewPlay.delegates.getCurrChar().bank;
+		canLoan = unBankBlock && (ViewPlay.delegates.getCurrChar().credit < debt_limit);
+		canRepay = ViewPlay.delegates.getCurrChar().credit > 0;
 
-		total = cash + deposit;
-
-		limit = (ViewPlay.delegates.getCurrChar().isBankBlock()) ? cash : total;
-		closeWithdraw = ViewPlay.delegates.getCurrChar().isBankBlock();
-
-		setSpeakIdx((int)SPEAK_INDEX.BANK_WITHDRAW_DISABLE);
+		setSpeakIdx((int)SPEAK_INDEX.WELCOME_BANK);
 		base.enabled = true;
 	}
 	
 	
+	
 	void Awake()
 	{
-		defaultTransition = Transition.FADE_OUT;
-		total = 100000;
-		cash = 50000;
-		limit = 100000;
-		deposit = 50000;
 		image_folder = "bank";
+		defaultTransition = Transition.ZOOM_IN;
 		backgroundSrc = "00";
-		_ATMView = this;
-
+		canLoan = true;
+		canRepay = false;
+		_BankView = this;
+		
 	}
 	
 	protected override void OnDestroy() {
-		_ATMView=null;
+		_BankView=null;
 	}
 	
-	protected override void OnDisable()
-	{
-		if (enterBank){
-			RootViewController.shareDelegate.admobHide ();
-			BankView.create();
+	
+	protected override void OnDisable() {
+		
+		if(enterBank){
+			
 		}else{
-
+			RootViewController.shareDelegate.admobWithSmall("tr");
 			ViewPlay.delegates.happendEvent =  EVENT_ID._EVENT_NON_;
 			ViewPlay.imgBG.goOnMove ();
-
 		}
-
 	}
-
+	
+	//==========open==========
+	public void init(bool loan, bool repay)
+	{
+		canLoan = loan;
+		canRepay = repay;
+		
+		setSpeakIdx((int)SPEAK_INDEX.WELCOME_BANK);
+	}
+	
 	public override void drawView()
 	{
-
-		Rect bgFrame = drawImage(480f, 320f, "bank_w1", TextAnchor.MiddleCenter);
+		Rect bgFrame = drawImage(92, 20, "bank_w2");
 		
 		GUI.BeginGroup(bgFrame);
 		
-		if (Button(304, 472, loadImage("ok"))) {
-			done();
+		Label(dialogFrame, message, Color.black, 30f);
+		
+		if (Button((int)bgFrame.width, 0, loadImage("exit"), TextAnchor.UpperRight)) {
+			enterBank = false;
+			playSound("Effect 00003");
+			exitViewWithAnimation(Transition.FADE_OUT);
+		}
+
+
+		if (Button(126, 472, "bank_w2_btn1", canLoan)) {
+			enterBank = true;
+			playSound("Effect 00003");
+
+			this.exitViewWithAnimation(Transition.ZOOM_OUT);
+			LoanView.create(true);
 		}
 		
-		
-		cash = (int)Slider(sliderFrame , cash, 0, total, loadImage("s_bar5"), loadImage("s_bar6"), loadImage("s_bar7"));
-		cash = Mathf.Clamp(cash, 0, limit);
-		deposit = total - cash;
-		
-		Label(cashFrame, Game.numberCommaFormat(cash), Color.black, TextAnchor.UpperRight);
-		Label(depositFrame, Game.numberCommaFormat(deposit), Color.black, TextAnchor.UpperRight);
+		if (Button(428, 472, "bank_w2_btn2", canRepay)) {
+			enterBank = true;
+			playSound("Effect 00003");
 
-		if(closeWithdraw){
-			Label(sliderFrame, message, Color.black, 26f, TextAnchor.MiddleCenter );
+			this.exitViewWithAnimation(Transition.ZOOM_OUT);
+			LoanView.create(false);
 		}
 		
 		GUI.EndGroup();
 	}
-	
-	void done()
-	{
-		playSound("Effect 00003");
-		ViewPlay.delegates.getCurrChar().money = cash;
-		ViewPlay.delegates.getCurrChar().bank = deposit;
-		
-		ViewPlay.delegates.updateCharNumberInfoImage();
 
-
-
-		if (enterBank){
-			exitViewWithAnimation(Transition.ZOOM_OUT);
-		}else{
-			exitView();
-		}
-		
-
-
-	}
-	
 	//========speak==========
 	void nextSpeak()
 	{

@@ -81,7 +81,7 @@ public class Constants
 	public const int LOTTO_NUM_MAX = 21;						// three rows of seven on LotteryView
 	// news 0..19 (NewsView): 2..4 money won, 5/6 tax %, 9/10 days unable to move, 11 cleaning cost, 13 fee-free days, 14 bank %; chosen
 	public static int[] _NEWS_VALUE_ = { 0, 0, 2000, 3000, 5000, 10, 5, 0, 0, 1, 2, 2000, 0, 3, 10, 0, 0, 0, 0, 0 };
-	// destiny 0..22 (ViewDestiny): 0 loan, 1 lucky days, 2 % of the others' bank, 4 tour days, 5/6/8/9/21 payments, 7/10/20 from
+	// destiny 0..22 (DestinyView): 0 loan, 1 lucky days, 2 % of the others' bank, 4 tour days, 5/6/8/9/21 payments, 7/10/20 from
 	// the tables below, 12/13 cards won/lost, 14 money won, 15 money lost, 17 days away, 18/19 days in jail, 22 days in hospital; chosen
 	public static int[] _DESTINY_VALUE_ = { 10000, 3, 10, 0, 3, -1000, -2000, 0, -3000, -1500, 0, 0, 2, -2, 5000, -2000, 0, 3, 2, 3, 0, -1000, 3 };
 	public static int[] _DESTINY_8_VALUE_ = { -2000, -1000, 1000, 2000, 3000 };

@@ -35,7 +35,7 @@ public enum StockState { EQUAL, UP, DOWN, BULL, BEAR, Plus, Minus }
 public enum ACHIEVE_ID { PASS_MAP, PLAYED, WON, UNLOCK_CHAR }
 public enum ASK_SELECT_CARD { _ASK_ROB_CARD_, _ASK_HITBACK_CARD_ }
 public enum AUCTION_STATE { AUCTION_NON, AUCTION_SALER, AUCTION_PASS, AUCTION_GIVEUP, AUCTION_NOMONEY }
-// selectPlayer in SelectView: 0 a player, 2 an empty seat (CondiSelectView.cs:300-312)
+// selectPlayer in SelectView: 0 a player, 2 an empty seat (SelectView.cs:300-312)
 public enum PLAYER_ID { _PLAYER, _AI, _NONE }
 public enum SEXUAL_ID { MAN, WOMAN }
 // the walkType order: 1 gives a moto card, 2 a car card (Char.cs:149-153)
@@ -72,7 +72,7 @@ public enum POSSESSION_ID {
 	pGOD_JAIL = 18, pGOD_PLANE = 19,
 	pJAIL = 11, pKIDNAP = 12, pSICK = 13, pDREAM = 14, pCAR = 15, pMOTO = 16, pSTOP = 18, pONESTEP = 19, pFRIEND = 20, pSLEEP = 26
 }
-// ViewDestiny.cs: a good god (state < 4) frees, a bad one doubles; 11 + work is the line in the god section (14) whose end
+// DestinyView.cs: a good god (state < 4) frees, a bad one doubles; 11 + work is the line in the god section (14) whose end
 // ViewPlay.endOfSystemBoard_SYS_TEXT_GOD_ handles: 11/12 pay nothing, 13 the devil, 14 satan (pay)
 public enum NPC_WORK { NPC_FREE_PAY, NPC_FREE_EVENT, NPC_DOUBLE_EVENT, NPC_DOUBLE_PAY, NPC_NOWORK }
 // NPC ids on map layer 2: 801 barrier, 802 bomb, 803/804 gift gods, 805 the dog run over by cars, 806 landmine, 807 collection,
@@ -186,7 +186,7 @@ public enum LOCAL_CHAR_ID { _LOCAL_CHAR_END_3_ = (int)POSSESSION_ID.pGOD_LAND_S 
 public enum LOCAL_MINE_ID { _MINE_5_ = 5, _MINE_10_ = 10, _MINE_15_ = 15 }
 // charId of a board with no speaker
 public enum BOARD_ID { _BOARD_SYSTEM_ = -1 }
-// ViewDestiny: cards won/lost are lines 60/63 of section 10; a god's answer is a line of the god section 14
+// DestinyView: cards won/lost are lines 60/63 of section 10; a god's answer is a line of the god section 14
 public enum BOARD_TYPE { cardEvent = (int)SYS_TEXT_ID._SYS_TEXT_STR_, promptEvent = (int)SYS_TEXT_ID._SYS_TEXT_GOD_ }
 // CardStoreView / CardUseView: card texts (line = card + 1) and the shop keeper's lines
 public enum MSG_TYPE { MSG_CARD_INFO = 17, MSG_DIALOG = 19 }
