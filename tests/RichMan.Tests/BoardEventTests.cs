@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The other board events in a new game from the host (issue 10): news (U16), destiny (U17), the magic house (U18), the
-// development centre (U09), the gods and other NPCs (U19), a mini-game tile (U22) and the information screens (U26).
+// The other board events in a new game from the host: news, destiny, the magic house, the
+// development centre, the gods and other NPCs, a mini-game tile and the information screens.
 public class BoardEventTests {
 	static Char Human { get { return CardTests.Human; } }
 
@@ -137,7 +137,7 @@ public class BoardEventTests {
 	}
 
 	// A god with the player frees (a big rich god) or doubles (a big poor god) the fate drawn, a payment or a trip, and the
-	// turn goes on (issue 19: a doubled trip or accident hung on the devil's line).
+	// turn goes on.
 	[Theory]
 	[InlineData(POSSESSION_ID.pGOD_RICH_L, 5, 0)]
 	[InlineData(POSSESSION_ID.pGOD_POOR_L, 5, 2)]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Cards in a new game from the host (issue 10): the card shop (U14) and using a card from the HUD's card button (U15), with
+// Cards in a new game from the host: the card shop and using a card from the HUD's card button, with
 // the choice each card asks for and the animation it starts; each hands the turn back (the human's dice board comes again).
 public class CardTests {
 	internal static Char Human { get { return ViewPlay.delegates.getCurrChar(); } }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The end of a game (issue 12): the target property, the time limit (richest wins), one player or no human left;
+// The end of a game: the target property, the time limit (richest wins), one player or no human left;
 // GameOverView's results, the map's completion and the counts once per game id, the ending, back to the menu.
 public class GameEndTests {
 	static GameData Data { get { return RootViewController.shareDelegate.gamedata; } }
@@ -114,7 +114,7 @@ public class GameEndTests {
 	[Fact]
 	public void WinningTheLastMapShowsTheWinnersEndingThenTheMenu() {
 		NewGame(1, 2, 0, 1, 3, 3);
-		EncryptedPlayerPrefs.SetString("completeLevel", "True");	// saved by an earlier run (issue 19: read back before written)
+		EncryptedPlayerPrefs.SetString("completeLevel", "True");	// saved by an earlier run: read back before written
 		Char winner = Human;
 		AI.pay(100000, winner._id);
 		Assert.Equal(winner, PlayToTheEnd(60));

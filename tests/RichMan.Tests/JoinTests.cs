@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The joins between the first commit's files (issue 6), each run on a path that the program takes.
+// The joins between the first commit's files, each run on a path that the program takes.
 public class JoinTests {
 	// Taiwan, seed 5 (as TurnTests): the human rolls onto (7,4) and buys the land (6,4) beside it; the AIs play on
 	// until the human's second turn.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The five mini-games (U22), opened from the main menu's game list as practice: each is played by tapping what it draws,
+// The five mini-games, opened from the main menu's game list as practice: each is played by tapping what it draws,
 // ends, and offers play again and exit.
 public class LittleGameTests {
 	static LittleGameBase Open(string button) {
@@ -136,7 +136,7 @@ public class LittleGameTests {
 		AgainThenExit(game, "lg1", () => Scene.Press("lg5_go"));
 	}
 
-	// On the board (U22): a new game from the menu, run to the first human turn.
+	// On the board: a new game from the menu, run to the first human turn.
 	static Char NewGameToHumanTurn() {
 		Scene.Start();
 		foreach (string b in new[] { "menu_btn_play", "menu_play", "menu_next", "menu_next" }) Scene.Press(b);

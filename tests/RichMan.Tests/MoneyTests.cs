@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Money on the board (issue 9): bank, loans and interest (U11), the stock market (U12), the lottery (U13), negative cash,
-// the land auction and bankruptcy (U20), each from a new game started as the host starts it.
+// Money on the board: bank, loans and interest, the stock market, the lottery, negative cash,
+// the land auction and bankruptcy, each from a new game started as the host starts it.
 public class MoneyTests {
 	static GameData Data { get { return RootViewController.shareDelegate.gamedata; } }
 	static Char Current { get { return ViewPlay.delegates.getCurrChar(); } }
@@ -47,7 +47,7 @@ public class MoneyTests {
 		Assert.True(HumansTurn(), "the human's next turn never came");
 	}
 
-	// U11. Stopping at the bank: the ATM slider splits cash and deposit; the counter lends what is typed, at most 1.8 x the
+	// Stopping at the bank: the ATM slider splits cash and deposit; the counter lends what is typed, at most 1.8 x the
 	// starting money. At the next stop the loan button is off at that limit, and a repayment is cut to the deposit.
 	[Fact]
 	public void TheBankMovesCashLendsUpToItsLimitAndTakesRepaymentsFromTheDeposit() {
@@ -91,7 +91,7 @@ public class MoneyTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
-	// U11 month end and deadline. On the 1st each debt-free deposit earns 10 % (a debtor's none); tapping the champion board
+	// The bank at the month end and the loan deadline. On the 1st each debt-free deposit earns 10 % (a debtor's none); tapping the champion board
 	// goes on with the turn, where a loan past its 30 days is taken from the debtor's deposit.
 	[Fact]
 	public void InterestIsPaidOnDebtFreeDepositsAndAnOverdueLoanIsCollected() {
@@ -112,7 +112,7 @@ public class MoneyTests {
 		Assert.Empty(Scene.Exceptions);
 	}
 
-	// U12. Closed on the 1st (New Year's Day); on the next open day the prices have moved. From the HUD's stock button the
+	// Closed on the 1st (New Year's Day); on the next open day the prices have moved. From the HUD's stock button the
 	// player buys with the deposit (a typed amount above what it pays for is cut to it), opens the chart, sells part back;
 	// the deposit goes back to the bank on close. A stock at its +7 % limit can't be bought.
 	[Fact]
@@ -157,7 +157,7 @@ public class MoneyTests {
 
 	static List<Drawn> NumberButtons() { return Engine.LastFrame.FindAll(d => d.Kind == "button" && d.Rect.width == 60); }
 
-	// U13. On the lottery tile the player picks a free number for the ticket price, which goes to the jackpot; the HUD's lotto
+	// On the lottery tile the player picks a free number for the ticket price, which goes to the jackpot; the HUD's lotto
 	// button buys one at half price; at the next visit the numbers taken are no buttons. On the draw day the holder of the
 	// drawn ball gets the jackpot, else it rolls over.
 	[Fact]
@@ -217,7 +217,7 @@ public class MoneyTests {
 		return null;
 	}
 
-	// U20. Cash below zero at the player's turn: the player's stocks are sold into the deposit until it covers the debt;
+	// Cash below zero at the player's turn: the player's stocks are sold into the deposit until it covers the debt;
 	// without stocks a land is sold to the government for its worth; with neither the player goes bankrupt and leaves.
 	[Theory]
 	[InlineData(true, true)]

@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-// The online half (issue 16, U02, U29-U31, U34): the login channel BASIC against the game server's stand-in on loopback,
+// The online half: the login channel BASIC against the game server's stand-in on loopback,
 // each job with the server running, then stopped (its no-network path).
 public class OnlineTests : IDisposable {
 	readonly GameServer server = new GameServer(GameServer.FreeUrl());

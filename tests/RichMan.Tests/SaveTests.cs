@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Saving and loading a game (issue 11, U04/U23): the HUD's system menu saves to a slot, the menu's Load and Resume
+// Saving and loading a game: the HUD's system menu saves to a slot, the menu's Load and Resume
 // load it after a restart, saving over a used slot asks first, the carrier channel's gate on saving.
 public class SaveTests {
 	static GameData Data { get { return RootViewController.shareDelegate.gamedata; } }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// A new game from its setup to the turns (issue 8): the human's roll and walk, buying free land, the AI's turns, rent.
+// A new game from its setup to the turns: the human's roll and walk, buying free land, the AI's turns, rent.
 public class TurnTests {
 	// The seeds make the human's first roll end on free land and an AI later land on the human's land.
 	[Theory]
