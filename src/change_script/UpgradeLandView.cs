@@ -247,14 +247,14 @@ public class UpgradeLandView : BasicView
 			builddata.buBuildingId = buildevent;
 			builddata.upgradeLand();
 			endUpgradeEvent(true);
-		} else if ((int)ViewPlay.delegates.getCurrChar().cardEventId == 27) {
+		} else if (ViewPlay.delegates.getCurrChar().cardEventId == (int)CARD_ID._CARD_BUILDUP_) {
 			builddata.buBuildingId = buildevent;
 			endUpgradeEvent(true);
-		} else if ((int)ViewPlay.delegates.getCurrChar().cardEventId == 5) {
+		} else if (ViewPlay.delegates.getCurrChar().cardEventId == (int)CARD_ID._CARD_ANGLE_) {
 			builddata.buBuildingId = buildevent;
 			builddata.upgradeLand();
 			endUpgradeEvent(true);
-		} else if ((int)ViewPlay.delegates.getCurrChar().cardEventId == 3) {
+		} else if (ViewPlay.delegates.getCurrChar().cardEventId == (int)CARD_ID._CARD_CHANGE_BUILD_) {
 			builddata.changeBuildType(buildevent);
 			endUpgradeEvent(true);
 		} else if (ViewPlay.delegates.getCurrChar().money >= cost) {
