@@ -295,7 +295,6 @@ public class AchieveView : BasicView
 			
 	public static void recordAchievement_PassLevel()
 	{
-		List<string> achieve = getLastAchievement(ACHIEVE_ID.PASS_MAP);
 		if (getAchieveIndex(ACHIEVE_ID.PASS_MAP) + 1 == (int)RootViewController.shareDelegate.gamedata.level) {
 			doneAchievement(ACHIEVE_ID.PASS_MAP, 1);
 		}
